@@ -6,6 +6,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using ZedGraph;
 using Newtonsoft.Json;
+using Label = System.Windows.Forms.Label;
 
 namespace ScratchDataViewer
 {

@@ -725,7 +725,7 @@ namespace VSA
             }
 
             //Reverse Contrast Array
-            ContrastCurve = (ContrastCurve.Reverse()).ToArray();
+            ContrastCurve = Enumerable.Reverse(ContrastCurve).ToArray();
 
             _subject.scratchData.data.Contrast.Clear();
 

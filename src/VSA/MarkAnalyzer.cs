@@ -8,7 +8,7 @@ using System.Drawing.Imaging;
 using System.Linq;
 using System.Windows.Forms;
 using ZedGraph;
-using static VSA.ScratchDataViewer;
+using ScratchDataViewer;
 
 namespace VSA
 {
@@ -226,7 +226,7 @@ namespace VSA
         /// times 255. In textured mode it is a single plain mean. Otherwise it runs three passes,
         /// each keeping only pixels within 25% of the previous mean, to discard outliers.
         /// </summary>
-        protected unsafe double AverageRegionColor(Rectangle background, Bitmap source, int channel, bool gammaScale)
+        protected unsafe double AverageRegionColor(Rectangle background, Bitmap source, int channel, bool gammaScale = false)
         {
             if (IsTexturedAnalysis)
             {

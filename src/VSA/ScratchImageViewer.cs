@@ -63,6 +63,7 @@ namespace VSA
             // shared line position.
             ScratchRawImage.MouseMove += new MouseEventHandler(ScratchImage_MouseMove);
             ScratchImage.MouseClick += new System.Windows.Forms.MouseEventHandler(ScratchImage_MouseClick);
+            ImagePanel.Paint += new System.Windows.Forms.PaintEventHandler(ImagePanel_Paint);
         }
 
         /// <summary>
