@@ -544,8 +544,9 @@ namespace ScratchDataViewer
         }
 
         /// <summary>
-        /// Writes the text format that LoadCSVData reads in its versioned branch. The header labels
-        /// and their order must match the labels searched for there.
+        /// Writes the version 8 text format that LoadCSVData reads in its versioned branch: the
+        /// test type line, then eight columns a row. The header labels and their order must match
+        /// the labels searched for there.
         /// </summary>
         public bool SaveCSVData(String filename)
         {
@@ -573,7 +574,8 @@ namespace ScratchDataViewer
             TextWriter tw = new StreamWriter(filename);
 
             tw.WriteLine("Time of Test: " + this.TimeOfTest);
-            tw.WriteLine("Version: " + this.Version.ToString());
+            tw.WriteLine("Version: " + 8.ToString());
+            tw.WriteLine("Test Type: " + this.TestType);
             tw.WriteLine(this.Comments + "\r\n");
             tw.WriteLine("Start Load: " + this.StartLoad.ToString());
             tw.WriteLine("End Load: " + this.EndLoad.ToString());
@@ -607,7 +609,7 @@ namespace ScratchDataViewer
                 {
                     tw.WriteLine(String.Format("{0:0.000000}", time) + "," + String.Format("{0:0.000000}", this.XLoad[i]) + "," +
                         String.Format("{0:0.000000}", this.ZLoad[i]) + "," + String.Format("{0:0.000000}", this.XPos[i]) + "," +
-                        String.Format("{0:0.000000}", this.ZPos[i]) + "," + String.Format ("{0:0.000000}", 0.0));
+                        String.Format("{0:0.000000}", this.ZPos[i]) + "," + String.Format ("{0:0.000000}", 0.0) + ",0.000000,0.000000");
                 }
                 index++;
             }

@@ -158,8 +158,8 @@ namespace StatDescriptive
 
         internal static double percentile(double[] sortedData, double p)
         {
-            //catch if the percent is larger than or equal to 100
-            if (p >= 100) return sortedData[sortedData.Length - 1];
+            //catch if the percent is larger than or equal to 100, or there is only one value
+            if (p >= 100 || sortedData.Length == 1) return sortedData[sortedData.Length - 1];
 
             //get the L value
             double L, n, p2, ResultFloor;

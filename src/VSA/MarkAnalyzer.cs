@@ -426,11 +426,12 @@ namespace VSA
                 using (Graphics gDest = Graphics.FromImage(bmpDest))
                 {
 
-                    // draw source into dest
+                    // draw source into dest; the centring moves the points themselves, since
+                    // libgdiplus ignores the world transform when drawing to three points
                     Matrix mDest = new Matrix();
                     mDest.Translate(bmpDest.Width / 2, bmpDest.Height / 2,
                         MatrixOrder.Append);
-                    gDest.Transform = mDest;
+                    mDest.TransformPoints(pts);
                     gDest.DrawImage(bmpSrcDupe, pts);
                     return bmpDest;
                 }

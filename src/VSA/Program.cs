@@ -10,9 +10,11 @@ namespace VSA
         [STAThread]
         static void Main(string[] args)
         {
-            // Repeats the STA requirement already set by the attribute; the dialogs and image
-            // acquisition used here run on a single-threaded apartment.
-            Thread.CurrentThread.SetApartmentState(ApartmentState.STA);
+            // Repeats the STA requirement where the attribute has not already set it (setting it
+            // again on the running thread throws under Mono); the dialogs and image acquisition
+            // used here run on a single-threaded apartment.
+            if (Thread.CurrentThread.GetApartmentState() != ApartmentState.STA)
+                Thread.CurrentThread.SetApartmentState(ApartmentState.STA);
 
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
