@@ -50,7 +50,8 @@ namespace VSA.Tests
             Assert.Contains(barrel.scratchData.data.Contrast, c => c > 0);
 
             Scratch proportion = Analyze(AnalysisMode.MarContrastProportion, Scans.MakeScratch(Scans.DrawScan(top: 164, height: 36), "s", null, 3));
-            Assert.InRange(proportion.ScratchLength, 40, 70);
+            // Counted against (tip - 1) mm of width, as MarThreshold counts.
+            Assert.InRange(proportion.ScratchLength, 60, 100);
         }
 
         [Fact]
