@@ -26,7 +26,7 @@ namespace VSA
         private ToolStripMenuItem exitToolStripMenuItem;
         private Label label1;
         public ComboBox AnalysisModeBox;
-        public Button AnalyzeButton;
+        private Button AnalyzeButton;
         public ListView ScratchList;
         private ColumnHeader nameColumn;
         private ColumnHeader resultColumn;

@@ -1,0 +1,156 @@
+using System;
+using System.Collections;
+using System.IO;
+using System.Reflection;
+using System.Runtime.Serialization;
+using System.Runtime.Serialization.Formatters.Binary;
+using System.Windows.Forms;
+using Xunit;
+
+namespace VSA.Tests
+{
+    public class ControlsTests
+    {
+        private readonly string dir = Scans.TempDir();
+
+        private Controls OpenProject(AnalysisMode mode = AnalysisMode.Standard)
+        {
+            string path = Path.Combine(dir, "panel.vsa");
+            new ScratchProjectSerializer().SerializeObject(path, Scans.MakeProject(dir, mode));
+            Controls controls = new Controls();
+            controls.OpenFile(path);
+            return controls;
+        }
+
+        [Fact]
+        public void TheStartFindsNoSecurityDevice()
+        {
+            Assert.False(Controls.CheckForSecurityDevice());
+        }
+
+        [Fact]
+        public void AnalyzeListsEachScratchAndTheProjectStatistics()
+        {
+            Controls controls = OpenProject();
+            Assert.Equal(2, controls.ScratchList.Items.Count);
+            Assert.Equal(AnalysisMode.Standard, controls.AnalysisModeBox.SelectedItem);
+
+            controls.Analyze();
+
+            double visible = Scans.LengthMm - Scans.OnsetMm;
+            ListViewItem row = controls.ScratchList.Items[0];
+            Assert.Equal("Scratch 1", row.SubItems[0].Text);
+            Assert.InRange(double.Parse(row.SubItems[1].Text), visible - 0.5, visible + 0.5);
+            Assert.InRange(double.Parse(row.SubItems[2].Text), 1 + Scans.OnsetMm - 0.6, 1 + Scans.OnsetMm + 0.6);
+            Assert.Equal("Onset", controls.ScratchList.Columns[1].Text);
+            Assert.InRange(controls.project.MeanStart, visible - 0.5, visible + 0.5);
+            Assert.Equal(0, controls.project.StartStandardDeviation, 6);
+            Assert.InRange(controls.project.MeanNormalLoad, 1 + Scans.OnsetMm - 0.6, 1 + Scans.OnsetMm + 0.6);
+            Assert.Equal(String.Format("{0:0.000}", controls.project.MeanStart), controls.labelMeanStart.Text);
+        }
+
+        [Fact]
+        public void TheModeChoiceSetsTheProjectModeAndItsLabels()
+        {
+            Controls controls = OpenProject();
+            controls.project.scratches[1].scratchData.data = null;
+
+            controls.AnalysisModeBox.SelectedItem = AnalysisMode.ScratchContrastProportion;
+            controls.Analyze();
+
+            Assert.Equal(AnalysisMode.ScratchContrastProportion, controls.project.analysisMode);
+            Assert.Equal("Proportion (%)", controls.ScratchList.Columns[1].Text);
+            Assert.InRange(double.Parse(controls.ScratchList.Items[0].SubItems[1].Text), 10, 20);
+            // A scratch without load data shows a dash for its load.
+            Assert.Equal("-", controls.ScratchList.Items[1].SubItems[2].Text);
+        }
+
+        [Fact]
+        public void SaveAsWritesEachTypeAndTheProjectTypesReopen()
+        {
+            Controls controls = OpenProject();
+            controls.Analyze();
+            foreach (string name in new[] { "copy.vsa", "copy.json", "copy.jzt", "copy.bson", "copy.bgz" })
+                controls.SaveAs(Path.Combine(dir, name));
+
+            foreach (string name in new[] { "copy.vsa", "copy.json", "copy.jzt" })
+            {
+                Controls reopened = new Controls();
+                reopened.OpenFile(Path.Combine(dir, name));
+                Assert.Equal(2, reopened.project.scratches.Count);
+                Assert.Equal("Scratch 2", reopened.ScratchList.Items[1].Text);
+                Assert.Equal(controls.project.scratches[0].ScratchLength, reopened.project.scratches[0].ScratchLength);
+                Assert.Equal(300, reopened.project.scratches[0].scratchData.data.ZLoad.Count);
+                Assert.NotNull(reopened.project.scratches[0].scanImage);
+                // A reopened project analyses again.
+                reopened.Analyze();
+                Assert.InRange(reopened.project.MeanStart, controls.project.MeanStart - 0.5, controls.project.MeanStart + 0.5);
+            }
+            Assert.True(new FileInfo(Path.Combine(dir, "copy.bson")).Length > 0);
+            Assert.True(new FileInfo(Path.Combine(dir, "copy.bgz")).Length > 0);
+        }
+
+        [Fact]
+        public void AColorProfileSavedLoadsBackAndOtherTypesAreRefused()
+        {
+            Controls controls = new Controls();
+            controls.project.ColorProf.ColorCorrectionMatrix = new double[,] { { 1.1, 0, 0 }, { 0, 0.9, 0 }, { 0, 0.1, 1 } };
+            controls.project.ColorProf.RawValuesMse = new System.Collections.Generic.Dictionary<int, double> { { 1, 0.5 } };
+            string path = Path.Combine(dir, "profile.vcp");
+            controls.SaveColorProfile(path);
+
+            Controls other = new Controls();
+            other.LoadColorProfile(path);
+            Assert.Equal(controls.project.ColorProf.ColorCorrectionMatrix, other.project.ColorProf.ColorCorrectionMatrix);
+            Assert.Equal(0.5, other.project.ColorProf.RawValuesMse[1]);
+
+            string foreign = Path.Combine(dir, "foreign.vcp");
+            using (Stream stream = File.Create(foreign))
+                new BinaryFormatter().Serialize(stream, new Hashtable { { "a", 1 } });
+            ColorProfile kept = other.project.ColorProf;
+            Assert.Throws<SerializationException>(() => other.LoadColorProfile(foreign));
+            Assert.Same(kept, other.project.ColorProf);
+        }
+
+        [Fact]
+        public void ViewLinksTheImageAndDataViewers()
+        {
+            Controls controls = OpenProject();
+            controls.Analyze();
+            ScratchImageViewer siv = controls.View(controls.project.scratches[0]);
+            ScratchDataViewer.ScratchDataViewer sdv = siv.SDV;
+            try
+            {
+                Assert.Same(siv, sdv.SIV);
+                Assert.True(sdv.GraphLoaded);
+                Assert.Same(controls.project.scratches[0].processedImage, siv.ScratchImage.Image);
+
+                // Moving over the image moves the chart's line: pixel 130 is 11 mm less the 2 mm offset.
+                MouseMove(siv.ScratchImage, 130);
+                Assert.Equal(String.Format("{0:0.000}", 130 * 25.4 / 300 - 2), Label(sdv, "DistanceMMValue"));
+
+                // Moving over the chart moves the image's line.
+                int x = (int)sdv.DataChart.GraphPane.XAxis.Scale.Transform(5.0);
+                MouseMove(sdv.DataChart, x);
+                double mm = sdv.DataChart.GraphPane.XAxis.Scale.ReverseTransform(x);
+                Assert.Equal((int)((mm + 2) * 300 / 25.4), typeof(ScratchImageViewer).GetField("lineposition", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(siv));
+            }
+            finally
+            {
+                siv.Close();
+                sdv.Close();
+            }
+        }
+
+        private static void MouseMove(Control control, int x)
+        {
+            typeof(Control).GetMethod("OnMouseMove", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(control, new object[] { new MouseEventArgs(MouseButtons.None, 0, x, 10, 0) });
+        }
+
+        internal static string Label(Form form, string name)
+        {
+            return form.Controls.Find(name, true)[0].Text;
+        }
+    }
+}
