@@ -306,6 +306,15 @@ namespace ScratchDataViewer
             {
                 IsKatoFile = (bool)info.GetValue("IsKatoFile", typeof(bool));
             }
+            // The test type picks how CreateDataSets plots the data; streams written without it
+            // leave it null.
+            try
+            {
+                TestType = (String)info.GetValue("TestType", typeof(String));
+            }
+            catch
+            {
+            }
             if (Version > 7)
             {
                 Contrast = (List<Double>)info.GetValue("Contrast", typeof(List<Double>));
@@ -430,6 +439,7 @@ namespace ScratchDataViewer
             info.AddValue("gContrast", gContrast);
             info.AddValue("gPContrast", gPContrast);
             info.AddValue("IsKatoFile", IsKatoFile);
+            info.AddValue("TestType", TestType);
         }
 
         /// <summary>

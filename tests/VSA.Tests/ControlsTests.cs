@@ -123,6 +123,7 @@ namespace VSA.Tests
             {
                 Assert.Same(siv, sdv.SIV);
                 Assert.True(sdv.GraphLoaded);
+                Assert.Equal("Distance (mm)", sdv.DataChart.GraphPane.XAxis.Title.Text);
                 Assert.Same(controls.project.scratches[0].processedImage, siv.ScratchImage.Image);
 
                 // Moving over the image moves the chart's line: pixel 130 is 11 mm less the 2 mm offset.
