@@ -149,7 +149,8 @@ namespace VSA
             {
                 graphics.DrawLine(new Pen(Color.Aquamarine), new Point(0, onset), new Point(leveled.Width, onset));
             }
-            return Math.Max(0, onset - scratchEndPixel);
+            // Row scratchEndPixel itself carries Threshold's guide line; the walk starts below it.
+            return Math.Max(0, onset - scratchEndPixel - 1);
         }
     }
 }

@@ -55,7 +55,8 @@ namespace VSA.Tests
         public void LookupMeanGivesTheMeanLoadAroundThePosition()
         {
             Viewer viewer = new Viewer(true, recording);
-            LookupMean lookup = new LookupMean(ref viewer.data);
+            ScratchData data = viewer.data;
+            LookupMean lookup = new LookupMean(ref data);
             ((NumericUpDown)lookup.Controls.Find("Position", true)[0]).Value = 10;
             ((NumericUpDown)lookup.Controls.Find("Radius", true)[0]).Value = 0.5m;
 
