@@ -30,9 +30,14 @@ namespace AForge.Imaging
     /// <summary>
     /// An image held apart from the caller's bitmap, so drawing on it leaves the source untouched.
     /// </summary>
-    public class UnmanagedImage
+    public class UnmanagedImage : System.IDisposable
     {
         internal Bitmap Image;
+
+        public void Dispose()
+        {
+            Image.Dispose();
+        }
 
         public static UnmanagedImage FromManagedImage(Bitmap image)
         {

@@ -83,6 +83,8 @@ namespace ScratchDataViewer
         public double LeadIn;                     // Lead in time in ms
         public double LeadInMm;                   // Lead in time in mm
         public bool IsKatoFile;                   // This scratch was recorded with the Kato for correction
+        public bool LeadInRemoved;                // FindScratchStart has taken the lead-in off the positions
+        public bool ZPositionFixed;               // FixZPosition has aligned, tared and inverted ZPos
         /// <summary>
         /// Mean of ZLoad over the window [offset - radius, offset + radius], clipped to the list
         /// bounds.
@@ -189,7 +191,7 @@ namespace ScratchDataViewer
                 sData.gXPos = this.gXPos.Clone();
                 sData.gZLoad = this.gZLoad.Clone();
                 sData.gZPos = this.gZPos.Clone();
-                if(this.Version > 9)
+                if (this.gZNCPos != null)
                     sData.gZNCPos = gZNCPos.Clone();
                 sData.gContrast = this.gContrast.Clone();
                 sData.gPContrast = this.gPContrast.Clone();
@@ -204,6 +206,14 @@ namespace ScratchDataViewer
             sData.Velocity = this.Velocity;
             sData.StartLoad = this.StartLoad;
             sData.EndLoad = this.EndLoad;
+            sData.TestType = this.TestType;
+            sData.Tare = (double[])this.Tare.Clone();
+            sData.MHC = this.MHC;
+            sData.Comments = this.Comments;
+            sData.TimeOfTest = this.TimeOfTest;
+            sData.IsKatoFile = this.IsKatoFile;
+            sData.LeadInRemoved = this.LeadInRemoved;
+            sData.ZPositionFixed = this.ZPositionFixed;
 
             sData.sTime = new List<double>(this.sTime);
             sData.sXLoad = new List<double>(this.sXLoad);
@@ -211,7 +221,7 @@ namespace ScratchDataViewer
             sData.sXPos = new List<double>(this.sXPos);
             sData.sZPos = new List<double>(this.sZPos);
 
-            if (this.Version > 9)
+            if (this.sZNCPos != null)
                 sData.sZNCPos = new List<double>(this.sZNCPos);
 
             sData.sContrast = new List<double>(this.sContrast);
@@ -227,7 +237,7 @@ namespace ScratchDataViewer
             sData.ZPos = new List<double>(this.ZPos);
             sData.PContrast = new List<double>(this.PContrast);
 
-            if (this.Version > 9)
+            if (this.ZNCPos != null)
                 sData.ZNCPos = new List<double>(this.ZNCPos);
 
             sData.Contrast = new List<double>(this.Contrast);
@@ -235,7 +245,8 @@ namespace ScratchDataViewer
             sData.gPContrast = this.gPContrast.Clone();
 
             // Graph series are rebuilt from the copied raw data only when there is SCoF and load
-            // data to build them from.
+            // data to build them from; the copied flags keep the rebuild from shifting positions
+            // or inverting the depth a second time.
             if ((SCoF != null) && (sData.ZLoad != null) && (sData.ZLoad.Count > 0))
             {
                 sData.SCoF = new List<double>(this.SCoF);
@@ -254,9 +265,10 @@ namespace ScratchDataViewer
 
         /// <summary>
         /// Reads a serialized recording. Each block of keys is read only when the stored Version is
-        /// high enough to contain it.
+        /// high enough to contain it; lists a stream does not hold keep the empty ones the default
+        /// constructor makes.
         /// </summary>
-        public ScratchData(SerializationInfo info, StreamingContext ctxt)
+        public ScratchData(SerializationInfo info, StreamingContext ctxt) : this()
         {
             try
             {
@@ -347,7 +359,9 @@ namespace ScratchDataViewer
             ZPos = (List<Double>)info.GetValue("ZPos",typeof(List<Double>));
             if (Version > 9)
             {
-                ZNCPos = (List<double>)info.GetValue("ZNCPost", typeof(List<double>));
+                ZNCPos = (List<double>)info.GetValue("ZNCPos", typeof(List<double>));
+                LeadInRemoved = (bool)info.GetValue("LeadInRemoved", typeof(bool));
+                ZPositionFixed = (bool)info.GetValue("ZPositionFixed", typeof(bool));
             }
             sTime = (List<Double>)info.GetValue("sTime",typeof(List<Double>));
             sXLoad = (List<Double>)info.GetValue("sXLoad",typeof(List<Double>));
@@ -366,6 +380,10 @@ namespace ScratchDataViewer
                 gZLoad = (PointPairList)info.GetValue("gZLoad",typeof(PointPairList));
                 gXPos = (PointPairList)info.GetValue("gXPos",typeof(PointPairList));
                 gZPos = (PointPairList)info.GetValue("gZPos",typeof(PointPairList));
+            }
+            if (Version > 9)
+            {
+                gZNCPos = (PointPairList)info.GetValue("gZNCPos", typeof(PointPairList));
             }
 
             // Pads the contrast lists with zeros to the XLoad length. FilterData only averages
@@ -388,12 +406,12 @@ namespace ScratchDataViewer
         }
 
         /// <summary>
-        /// Always stamps Version 9, so a reload takes every branch up to "Version &gt; 8" and reads
+        /// Always stamps Version 10, so a reload takes every branch up to "Version &gt; 9" and reads
         /// all keys written here.
         /// </summary>
         public void GetObjectData(SerializationInfo info, StreamingContext ctxt)
         {
-            Version = 9;
+            Version = 10;
             info.AddValue("Version", Version);
 
             info.AddValue("Velocity", Velocity);
@@ -419,6 +437,7 @@ namespace ScratchDataViewer
             info.AddValue("ZLoad",ZLoad);
             info.AddValue("XPos",XPos);
             info.AddValue("ZPos",ZPos);
+            info.AddValue("ZNCPos", ZNCPos);
             info.AddValue("SCoF",SCoF);
             info.AddValue("Contrast", Contrast);
             info.AddValue("PContrast", PContrast);
@@ -427,6 +446,7 @@ namespace ScratchDataViewer
             info.AddValue("sZLoad",sZLoad);
             info.AddValue("sXPos",sXPos);
             info.AddValue("sZPos",sZPos);
+            info.AddValue("sZNCPos", sZNCPos);
             info.AddValue("sSCoF",sSCoF);
             info.AddValue("sContrast", sContrast);
             info.AddValue("sPContrast", sPContrast);
@@ -435,11 +455,14 @@ namespace ScratchDataViewer
             info.AddValue("gZLoad",gZLoad);
             info.AddValue("gXPos",gXPos);
             info.AddValue("gZPos",gZPos);
+            info.AddValue("gZNCPos", gZNCPos);
             info.AddValue("gSCoF",gSCoF);
             info.AddValue("gContrast", gContrast);
             info.AddValue("gPContrast", gPContrast);
             info.AddValue("IsKatoFile", IsKatoFile);
             info.AddValue("TestType", TestType);
+            info.AddValue("LeadInRemoved", LeadInRemoved);
+            info.AddValue("ZPositionFixed", ZPositionFixed);
         }
 
         /// <summary>
@@ -491,7 +514,7 @@ namespace ScratchDataViewer
                 Status = LoadCSVData(filename);
             else if (Path.GetExtension(filename) == ".xls")
                 Status = LoadXLSData(filename);
-            Cursor.Current = Cursors.WaitCursor;
+            Cursor.Current = Cursors.Default;
             return Status;
         }
 
@@ -501,14 +524,16 @@ namespace ScratchDataViewer
         }
 
         /// <summary>
-        /// Writes the older text layout: header labels followed by comma-separated rows.
+        /// Writes the older text layout: header labels followed by comma-separated rows. Its
+        /// negative version hands a reload to LoadScratch3Data, so the rows carry the X load with
+        /// its sign inverted and the Z load with its tare added back, as that parser expects.
         /// </summary>
         public bool SaveScratch3Version(String filename)
         {
             TextWriter tw = new StreamWriter(filename);
 
             tw.WriteLine("Time of Test: " + this.TimeOfTest);
-            tw.WriteLine("Version: " + 7.ToString());
+            tw.WriteLine("Version: " + (-1).ToString());
             tw.WriteLine("Scratch Length: " + this.Length.ToString());
             tw.WriteLine("Starting Load: " + this.StartLoad.ToString());
             tw.WriteLine("Ending Load: " + this.EndLoad.ToString());
@@ -544,8 +569,8 @@ namespace ScratchDataViewer
                 // The time column comes from the row index and CaptureRate, not from the Time
                 // list.
                 double time = index * (1.0 / (double)CaptureRate);
-                tw.WriteLine(String.Format("{0:0.000000}", time) + "," + String.Format("{0:0.000000}", this.XLoad[i]) + "," +
-                    String.Format("{0:0.000000}", this.ZLoad[i]) + "," + String.Format("{0:0.000000}", this.XPos[i]) + "," +
+                tw.WriteLine(String.Format("{0:0.000000}", time) + "," + String.Format("{0:0.000000}", -this.XLoad[i]) + "," +
+                    String.Format("{0:0.000000}", this.ZLoad[i] + this.Tare[1]) + "," + String.Format("{0:0.000000}", this.XPos[i]) + "," +
                     String.Format("{0:0.000000}", this.ZPos[i]));
                 index++;
             }
@@ -555,8 +580,8 @@ namespace ScratchDataViewer
 
         /// <summary>
         /// Writes the version 8 text format that LoadCSVData reads in its versioned branch: the
-        /// test type line, then eight columns a row. The header labels and their order must match
-        /// the labels searched for there.
+        /// test type line, then eight columns a row and a ninth for contrast when there is any.
+        /// The header labels and their order must match the labels searched for there.
         /// </summary>
         public bool SaveCSVData(String filename)
         {
@@ -599,7 +624,7 @@ namespace ScratchDataViewer
             tw.WriteLine("Z Load Tare Value: " + this.Tare[1].ToString());
             tw.WriteLine("Z Depth Tare Value: " + this.Tare[3].ToString());
             tw.WriteLine("X Position Tare Value: " + this.Tare[2].ToString());
-            tw.WriteLine("\r\nTime (s),X Load (N),Z Load (N),X Pos. (mm),Z Pos. (um),NC Z Pos. (um), Z Pos Idx, NC Z Pos Idx");
+            tw.WriteLine("\r\nTime (s),X Load (N),Z Load (N),X Pos. (mm),Z Pos. (um),NC Z Pos. (um), Z Pos Idx, NC Z Pos Idx" + (this.Contrast.Count > 0 ? ", Contrast" : ""));
 
             // As in the older writer, the row count is rounded down to a multiple of 10.
             int linestoWrite = (int)Math.Floor((Decimal)(this.XLoad.Count / 10.0));
@@ -608,18 +633,24 @@ namespace ScratchDataViewer
             for (int i = 0; i < linestoWrite * 10; i++)
             {
                 double time = index * (1.0 / (double)CaptureRate);
+                // A reload runs FixZPosition on the depth column, so a depth it has already
+                // inverted is written with the sign it was recorded in. NC depth and the two index
+                // columns come from their own lists, 0 where a recording has none; contrast
+                // follows them as a ninth column.
+                string depthColumns = "," + String.Format("{0:0.000000}", i < this.ZNCPos.Count ? this.ZNCPos[i] : 0.0) + "," +
+                    String.Format("{0:0.000000}", i < this.ZPosIdx.Count ? this.ZPosIdx[i] : 0.0) + "," +
+                    String.Format("{0:0.000000}", i < this.ZNCPosIdx.Count ? this.ZNCPosIdx[i] : 0.0);
                 if (this.Contrast.Count > 0)
                 {
                     tw.WriteLine(String.Format("{0:0.000000}", time) + "," + String.Format("{0:0.000000}", this.XLoad[i]) + "," +
                         String.Format("{0:0.000000}", this.ZLoad[i]) + "," + String.Format("{0:0.000000}", this.XPos[i]) + "," +
-                        String.Format("{0:0.000000}", this.ZPos[i]) + "," + String.Format ("{0:0.000000}", this.XPos[i]) + ","+ 
-                        String.Format("{0:0.000000}", this.ZPos[i]) + "," + String.Format("{0:0.000000}", this.Contrast [i]));
+                        String.Format("{0:0.000000}", this.ZPositionFixed ? -this.ZPos[i] : this.ZPos[i]) + depthColumns + "," + String.Format("{0:0.000000}", this.Contrast [i]));
                 }
                 else
                 {
                     tw.WriteLine(String.Format("{0:0.000000}", time) + "," + String.Format("{0:0.000000}", this.XLoad[i]) + "," +
                         String.Format("{0:0.000000}", this.ZLoad[i]) + "," + String.Format("{0:0.000000}", this.XPos[i]) + "," +
-                        String.Format("{0:0.000000}", this.ZPos[i]) + "," + String.Format ("{0:0.000000}", 0.0) + ",0.000000,0.000000");
+                        String.Format("{0:0.000000}", this.ZPositionFixed ? -this.ZPos[i] : this.ZPos[i]) + depthColumns);
                 }
                 index++;
             }
@@ -720,8 +751,8 @@ namespace ScratchDataViewer
                     return false;
                 }
 
-                // Parse errors inside are shown to the user and the method still returns true.
-                // Only errors outside the inner block return false.
+                // Parse errors inside are shown to the user and the method returns false, as do
+                // errors outside the inner block. The reader open at the end is closed either way.
                 try
                 {
                     try
@@ -870,6 +901,9 @@ namespace ScratchDataViewer
                                     this.ZNCPos.Add(Convert.ToDouble(strings[5]));
                                     this.ZPosIdx.Add(Convert.ToDouble(strings[6]));
                                     this.ZNCPosIdx.Add(Convert.ToDouble(strings[7]));
+                                    // SaveCSVData writes contrast, when there is any, as a ninth column.
+                                    if (strings.Length >= 9)
+                                        this.Contrast.Add(Convert.ToDouble(strings[8]));
                                 }
                             }
                         }
@@ -879,6 +913,7 @@ namespace ScratchDataViewer
                     {
                         // Let the user know what went wrong.
                         MessageBox.Show(e.ToString());
+                        return false;
                     }
                     return true;
                 }
@@ -886,6 +921,10 @@ namespace ScratchDataViewer
                 {
                     Console.WriteLine(e.ToString());
                     return false;
+                }
+                finally
+                {
+                    sr.Close();
                 }
             }
             return false;
@@ -934,33 +973,40 @@ namespace ScratchDataViewer
                 int ScratchStart;
                 double ScratchMiddle;
 
-                double XLength = 0.0;
-                // Finds the travel length as the largest |sXPos| reached through steps smaller
-                // than 0.5 mm, so isolated spikes do not count.
-                for (int i2 = 0; i2 < sXPos.Count; i2++)
-                {
-                    if ((Math.Abs(XLength - Math.Abs(sXPos[i2])) < 0.5) && (Math.Abs(sXPos[i2]) > XLength))
-                        XLength = Math.Abs(sXPos[i2]);
-                }
                 // Lead-in converted from ms to mm. For example 200 ms at 5 mm/s gives 1 mm.
                 LeadInMm = (LeadIn / 1000.0 * Velocity);
-                // Rounded to the nearest 5 mm. For example 12.3 mm with 1 mm lead-in gives 10 mm.
-                XLength = Math.Round((XLength - LeadInMm) / 5.0) * 5.0;
-
-                // The header Length is replaced only when it is more than 2 mm from the measured
-                // travel.
-                if (Math.Abs(XLength - Length) > 2.0)
+                // The header Length is checked and the lead-in taken off the positions once only;
+                // a search run again, as when ScratchStart stayed 0, starts from the shifted
+                // positions.
+                if (!LeadInRemoved)
                 {
-                    Length = (int)(XLength - LeadInMm);
+                    double XLength = 0.0;
+                    // Finds the travel length as the largest |sXPos| reached through steps smaller
+                    // than 0.5 mm, so isolated spikes do not count.
+                    for (int i2 = 0; i2 < sXPos.Count; i2++)
+                    {
+                        if ((Math.Abs(XLength - Math.Abs(sXPos[i2])) < 0.5) && (Math.Abs(sXPos[i2]) > XLength))
+                            XLength = Math.Abs(sXPos[i2]);
+                    }
+                    // Rounded to the nearest 5 mm. For example 12.3 mm with 1 mm lead-in gives 10 mm.
+                    XLength = Math.Round((XLength - LeadInMm) / 5.0) * 5.0;
+
+                    // The header Length is replaced only when it is more than 2 mm from the measured
+                    // travel, which already has the lead-in taken off.
+                    if (Math.Abs(XLength - Length) > 2.0)
+                    {
+                        Length = (int)XLength;
+                    }
+                    // All three position series are made positive and shifted by the lead-in in
+                    // place.
+                    for (int i2 = 0; i2 < sXPos.Count; i2++)
+                        sXPos[i2] = Math.Abs(sXPos[i2]) - LeadInMm;
+                    for (int i2 = 0; i2 < gXPos.Count; i2++)
+                        gXPos[i2] = new PointPair(gXPos[i2].X, Math.Abs(gXPos[i2].Y) - LeadInMm);
+                    for (int i2 = 0; i2 < XPos.Count; i2++)
+                        XPos[i2] = Math.Abs(XPos[i2]) - LeadInMm;
+                    LeadInRemoved = true;
                 }
-                // All three position series are made positive and shifted by the lead-in in place,
-                // so each pass subtracts LeadInMm again.
-                for (int i2 = 0; i2 < sXPos.Count; i2++)
-                    sXPos[i2] = Math.Abs(sXPos[i2]) - LeadInMm;
-                for (int i2 = 0; i2 < gXPos.Count; i2++)
-                    gXPos[i2] = new PointPair(gXPos[i2].X, Math.Abs(gXPos[i2].Y) - LeadInMm);
-                for (int i2 = 0; i2 < XPos.Count; i2++)
-                    XPos[i2] = Math.Abs(XPos[i2]) - LeadInMm;
                 // The search finds the first sample past a quarter of the length, then backs up by
                 // a quarter of DataPoints to reach the start.
                 ScratchMiddle = Length / 4.0;
@@ -1174,11 +1220,11 @@ namespace ScratchDataViewer
 
         /// <summary>
         /// Shifts a list right for a positive shift or left for a negative one, filling with zeros
-        /// so the length stays the same. Shifts below 100 return the list as is.
+        /// so the length stays the same. Shifts of less than 100 either way return the list as is.
         /// </summary>
         public List<Double> ShiftList(List<Double> list, int shift)
         {
-            if (shift < 100)
+            if (Math.Abs(shift) < 100)
                 return list;
             List<Double> ZDer = new List<Double>();
             List<Double> ZDer2;
@@ -1196,11 +1242,12 @@ namespace ScratchDataViewer
 
         /// <summary>
         /// Aligns the depth series to the first stable Z point near the scratch start, tares it to
-        /// the mean of the 20 samples before the start, then inverts its sign.
+        /// the mean of the 20 samples before the start, then inverts its sign. It does so once:
+        /// rebuilding the plots later leaves the fixed series as it is.
         /// </summary>
         public void FixZPosition()
         {
-            if (Version > 10000)
+            if (Version > 10000 || ZPositionFixed)
                 return;
             List<Double> ZD = ZDerivative();
 
@@ -1243,6 +1290,7 @@ namespace ScratchDataViewer
             {
                 this.ZPos[i2] = -this.ZPos[i2];
             }
+            ZPositionFixed = true;
         }
 
         /// <summary>
@@ -1277,7 +1325,7 @@ namespace ScratchDataViewer
                 this.gPContrast.Clear();
                 for (i = 0; i < XLoad.Count; i++)
                 {
-                    time = TestType == "Scratch" || (TestType == "ConstantDepth") ? i / PointsPerMM : i;
+                    time = TestType == "Scratch" || (TestType == "Constant-Depth") ? i / PointsPerMM : i;
                     if (TestType == "Fake-Scratch")
                         time = Time[i]*1000.0;
                     if (this.XLoad.Count > i)

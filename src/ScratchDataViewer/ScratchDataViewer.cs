@@ -180,11 +180,11 @@ namespace ScratchDataViewer
             // Cursor X axis value minus the first plotted X, so the first sample maps to index 0
             // whatever the axis origin.
             double offset = XPosition - MinimumXPosition;
-            int CapTo360Peaks;
-            // Samples per axis unit is integer CaptureRate / Velocity; with zero or negative
-            // Velocity a fixed 12 is used so the division never throws.
+            double CapTo360Peaks;
+            // Samples per axis unit is CaptureRate / Velocity, the PointsPerMM the plot is drawn
+            // with; with zero or negative Velocity a fixed 12 is used so the division never throws.
             if (data.Velocity > 0)
-                CapTo360Peaks = data.CaptureRate / data.Velocity;
+                CapTo360Peaks = (double)data.CaptureRate / data.Velocity;
             else
                 CapTo360Peaks = 12;
 
@@ -256,14 +256,15 @@ namespace ScratchDataViewer
             if (true == data.LoadData(DataFile))
             {
                 CreateGraphDisplay();
-                GraphLoaded = true;
+                // Without normal-load samples CreateGraphDisplay draws no curves to update.
+                GraphLoaded = data.ZLoad.Count > 0;
                 // Handlers are added on every successful load and again in CreateGraphDisplay, so
                 // repeated loads stack subscriptions and each mouse event runs the handler several
                 // times.
                 DataChart.MouseClick += ChartClick;
                 DataChart.MouseMove += ChartMove; // Adjust the comparator 
-                // Record the file we opened...
-                InitialDirectory = System.IO.Path.GetFullPath(DataFile);
+                // Record the folder of the file we opened...
+                InitialDirectory = System.IO.Path.GetDirectoryName(System.IO.Path.GetFullPath(DataFile));
             }
             else
             {
@@ -1166,10 +1167,8 @@ namespace ScratchDataViewer
                 height = (int)480;
             }
 
-            dlg.ShowDialog();
-            // A cancelled dialog still returns the preset GraphTitle file name, so this check does
-            // not by itself detect a cancel.
-            if (dlg.FileName != "")
+            // A cancelled dialog still holds the preset GraphTitle file name, so only OK writes.
+            if (dlg.ShowDialog() == DialogResult.OK && dlg.FileName != "")
             {
                 Bitmap b = new Bitmap(width, height);
                 // DrawToBitmap draws at the control's own size; a bitmap larger than the chart
@@ -1195,6 +1194,7 @@ namespace ScratchDataViewer
                     default:
                         break;
                 }
+                b.Dispose();
             }
         }
 

@@ -21,12 +21,15 @@ internal class ColorProfileSerializer
 
     public ColorProfile DeSerializeObject(string filename)
     {
-        Stream stream = File.Open(filename, FileMode.Open);
-        var bFormatter = new BinaryFormatter();
-        bFormatter.Binder = new ColorProfileBinder();
-        var ccd = (ColorProfile)bFormatter.Deserialize(stream);
-        stream.Close();
-        return ccd;
+        // The file is closed even when the profile cannot be read.
+        using (Stream stream = File.Open(filename, FileMode.Open))
+        {
+            var bFormatter = new BinaryFormatter();
+            bFormatter.Binder = new ColorProfileBinder();
+            var ccd = (ColorProfile)bFormatter.Deserialize(stream);
+            stream.Close();
+            return ccd;
+        }
     }
 
     private sealed class ColorProfileBinder : SerializationBinder

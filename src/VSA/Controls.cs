@@ -70,7 +70,8 @@ namespace VSA
         }
 
         /// <summary>
-        /// JSON and gzipped JSON projects are read by extension; anything else as a saved project.
+        /// JSON, BSON and their gzipped forms are read by extension; anything else as a saved
+        /// project.
         /// </summary>
         public void OpenFile(string path)
         {
@@ -244,7 +245,7 @@ namespace VSA
         private void openToolStripMenuItem_Click(object sender, EventArgs e)
         {
             OpenFileDialog dlg = new OpenFileDialog();
-            dlg.Filter = "Scratch Projects (*.vsa, *.json, *.jzt, *.jgz)|*.vsa;*.json;*.jzt;*.jgz|All Files (*.*)|*.*";
+            dlg.Filter = "Scratch Projects (*.vsa, *.json, *.jzt, *.jgz, *.bson, *.bgz)|*.vsa;*.json;*.jzt;*.jgz;*.bson;*.bgz|All Files (*.*)|*.*";
             dlg.Title = "Open a Scratch Project";
             if (DialogResult.OK == dlg.ShowDialog())
             {
@@ -259,7 +260,14 @@ namespace VSA
             dlg.Title = "Save Scratch Project As ...";
             if (DialogResult.OK == dlg.ShowDialog())
             {
-                SaveAs(dlg.FileName);
+                try
+                {
+                    SaveAs(dlg.FileName);
+                }
+                catch (Exception ex)
+                {
+                    MessageBox.Show("The project could not be saved: " + dlg.FileName + "\r\n" + ex.Message);
+                }
             }
         }
 

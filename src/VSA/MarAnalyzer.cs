@@ -40,10 +40,10 @@ namespace VSA
             var diff = -(t - t1) * 57.2957795; //convert from rad to deg
 
             // The rotation centres the mark, so every crop below is measured from the middle of
-            // the rotated bitmap.
+            // the rotated bitmap; the crop is centred on it, so the path starts 2 mm in.
             Bitmap rotated = MarkAnalyzer.RotateCenter(_subject.scanImage, (float)diff, point1);
             Rectangle SubImage = new();
-            SubImage.X = rotated.Width / 2 - ConvertMmToPixels(gutter2 / 2.0)-2;
+            SubImage.X = rotated.Width / 2 - ConvertMmToPixels((_subject.scratchData.tipWidth + gutter2) / 2.0)-2;
             SubImage.Y = rotated.Height / 2 - ConvertMmToPixels((_subject.scratchData.lengthmm + gutter) / 2.0);
             SubImage.Width = ConvertMmToPixels(_subject.scratchData.tipWidth + gutter2);
             SubImage.Height = ConvertMmToPixels(_subject.scratchData.lengthmm + gutter);
@@ -62,6 +62,7 @@ namespace VSA
             {
                 MessageBox.Show("The target scratch cannot be cropped because part of it's analysis area lies outside of the image.  Scratch " + _subject.scratchName + " " + _subject.StartAnalysisAt.ToString() + " " + SubImage.ToString());
             }
+            rotated.Dispose();
             Console.WriteLine(SubImage.ToString());
             return cloned;
 
@@ -82,7 +83,7 @@ namespace VSA
             Rectangle SubImage = new();
             // Area is twice the tip width wide, with the path in the middle half: background sits
             // half a tip width either side of it.
-            SubImage.X = rotated.Width / 2 - ConvertMmToPixels(_subject.scratchData.tipWidth / 2.0);
+            SubImage.X = rotated.Width / 2 - ConvertMmToPixels(_subject.scratchData.tipWidth);
             // Height is length plus one tip width, so half a tip width of margin sits above and
             // below the path.
             SubImage.Y = rotated.Height / 2 - ConvertMmToPixels((_subject.scratchData.lengthmm+_subject.scratchData.tipWidth) / 2.0);
@@ -104,6 +105,7 @@ namespace VSA
             {
                 MessageBox.Show("The target scratch cannot be cropped because part of it's analysis area lies outside of the image.  Scratch " + _subject.scratchName + " " + _subject.StartAnalysisAt.ToString() + " " + SubImage.ToString());
             }
+            rotated.Dispose();
             Console.WriteLine(SubImage.ToString());
             return cloned;
 
@@ -154,9 +156,9 @@ namespace VSA
                 // window; the line drawn shows the chosen row.
                 if (left > leftStartCount && right > rightStartCount)
                 {
-                    Graphics graphics = Graphics.FromImage(leveled);
-                    Pen pen = new Pen(Color.Aquamarine);
-                    graphics.DrawLine(pen, new Point(0, y + leftStartCount), new Point(leveled.Width, y + leftStartCount));
+                    using (Graphics graphics = Graphics.FromImage(leveled))
+                    using (Pen pen = new Pen(Color.Aquamarine))
+                        graphics.DrawLine(pen, new Point(0, y + leftStartCount), new Point(leveled.Width, y + leftStartCount));
 
                     return (int)(y - ConvertMmToPixels(_subject.scratchData.tipWidth * 2.0)) + leftStartCount;
                 }
@@ -371,9 +373,9 @@ namespace VSA
             }
             _subject.scratchData.data.FindScratchStart();
             processed.UnlockBits(dataA);
-            Graphics graphics = Graphics.FromImage(processed);
-            Pen pen = new(Color.FromArgb(0, 255, 0)); // NB: greyscale images become colored outlines due to antialiasing
-            graphics.DrawLine(pen, new Point(ConvertMmToPixels(3.0) + 1, btmY), new Point(ConvertMmToPixels(13.0) - 1, btmY));
+            using (Graphics graphics = Graphics.FromImage(processed))
+            using (Pen pen = new(Color.FromArgb(0, 255, 0))) // NB: greyscale images become colored outlines due to antialiasing
+                graphics.DrawLine(pen, new Point(ConvertMmToPixels(3.0) + 1, btmY), new Point(ConvertMmToPixels(13.0) - 1, btmY));
 
             return processed;
         }
@@ -485,7 +487,7 @@ namespace VSA
             // and path in that order.
             ProcessRawDatas(leftBkg, rightBkg);
             _subject.ScratchLength = 50;
-            _subject.scratchData.data.FindScratchStart();
+            _subject.scratchData.data?.FindScratchStart();
             output = new Dictionary<string, double[]>() {
                 { "Background Linear Brightness", linearBkgd },
                 { "Mar Path Linear Brightness", marLinear },
@@ -666,12 +668,14 @@ namespace VSA
 
                     double stdSum = 0.0;
 
-                    for(int i=0; i < niceRow.Length; i++)
+                    // Spread of the row's raw contrasts about their mean, which ContrastCurve holds
+                    // divided by 100; niceRow's unfilled tail is left out.
+                    for(int i=0; i < contrastCheckCount; i++)
                     {
-                        stdSum += (niceRow[i] - ContrastCurve[y]) * (niceRow[i] - ContrastCurve[y]);
+                        stdSum += (niceRow[i] - ContrastCurve[y] * 100) * (niceRow[i] - ContrastCurve[y] * 100);
                     }
 
-                    ContrastStdDev[y] = Math.Sqrt(stdSum / (niceRow.Length - 1));
+                    ContrastStdDev[y] = Math.Sqrt(stdSum / (contrastCheckCount - 1));
 
                     if (foundContrastPixels > 0)
                     {

@@ -54,6 +54,11 @@ namespace VSA
                     _subject.processedImage.RotateFlip(RotateFlipType.Rotate90FlipNone);
                     _subject.preProcessedScratchRegion.RotateFlip(RotateFlipType.Rotate90FlipNone);
 
+                    // The load window needs the recorded data; without it output keeps the two
+                    // brightness rows only.
+                    if (_subject.scratchData.data == null)
+                        return true;
+
                     // While startLoad and endLoad stay at -1, the window spans data points 0 to
                     // DataPoints, which is the whole recording.
                     double sl = startLoad > 0 ? findLoad(startLoad, _subject.scratchData.data) : 0;

@@ -42,7 +42,9 @@ namespace VSA
                     // The colour-corrected copy is kept as the canvas for the block outlines
                     // before the bitmap is replaced by its gray version.
                     UnmanagedImage OriginalBitmap = UnmanagedImage.FromManagedImage(bitmap);
+                    Bitmap colorCorrected = bitmap;
                     bitmap = new Grayscale(0.3333, 0.3334, 0.3333).Apply(bitmap);
+                    colorCorrected.Dispose();
 
                     //Traverse Rows
                     double mean = 0;
@@ -66,9 +68,10 @@ namespace VSA
                             // The dominant gray level of a block is the most populated histogram
                             // bin. On a tie the first, lower bin wins, because the test is
                             // strictly greater.
-                            AForge.Math.Histogram Histogram = new ImageStatistics(UnmanagedImage.FromManagedImage(bitmap.Clone(
-                                    new Rectangle(j, i, ConvertMmToPixels(1), ConvertMmToPixels(1)), System.Drawing.Imaging.PixelFormat.Format8bppIndexed))
-                                ).Gray;
+                            AForge.Math.Histogram Histogram;
+                            using (Bitmap block = bitmap.Clone(new Rectangle(j, i, ConvertMmToPixels(1), ConvertMmToPixels(1)), System.Drawing.Imaging.PixelFormat.Format8bppIndexed))
+                            using (UnmanagedImage blockImage = UnmanagedImage.FromManagedImage(block))
+                                Histogram = new ImageStatistics(blockImage).Gray;
                             int max_value_hist = 0;
                             int max_value = 0;
                             int index = 0;
@@ -117,8 +120,10 @@ namespace VSA
                             }
 
 
-                            AForge.Math.Histogram Histogram = new ImageStatistics(UnmanagedImage.FromManagedImage(bitmap.Clone
-                                (new Rectangle(j, i, ConvertMmToPixels(1), ConvertMmToPixels(1)), System.Drawing.Imaging.PixelFormat.Format8bppIndexed))).Gray;
+                            AForge.Math.Histogram Histogram;
+                            using (Bitmap block = bitmap.Clone(new Rectangle(j, i, ConvertMmToPixels(1), ConvertMmToPixels(1)), System.Drawing.Imaging.PixelFormat.Format8bppIndexed))
+                            using (UnmanagedImage blockImage = UnmanagedImage.FromManagedImage(block))
+                                Histogram = new ImageStatistics(blockImage).Gray;
 
                             int max_value_hist = 0;
                             int max_value = 0;
@@ -148,7 +153,9 @@ namespace VSA
                     }
 
                     // set processed image as result bitmap
+                    bitmap.Dispose();
                     bitmap = OriginalBitmap.ToManagedImage();
+                    OriginalBitmap.Dispose();
                     _subject.processedImage = bitmap;
                     // The result and the source region are both turned 90° so they share the same
                     // display orientation.

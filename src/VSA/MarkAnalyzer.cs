@@ -101,7 +101,8 @@ namespace VSA
         }
         /// <summary>
         /// Fills a ScratchData from ScratchInfo so data derived from a contrast curve can be
-        /// handled like recorded data; every series is zeros sized to the curve.
+        /// handled like recorded data; every series is zeros sized to the curve, and like a
+        /// version 6 recording it is charted as a scratch test, by distance.
         /// </summary>
         protected void PatchFakeDataFromContrastCurve(ScratchInfo scratchInfo, ScratchData data, double[] contrastCurve)
         {
@@ -117,9 +118,7 @@ namespace VSA
             // sampled at 100 Hz gives 800 points.
             data.DataPoints = (int)Math.Round((double)((float)scratchInfo.lengthmm / (float)scratchInfo.velocity * data.CaptureRate), 1);
             data.FileVersion = 6;
-            // Length is set from lengthmm above and then replaced here by 80; this assignment is
-            // the one that stays.
-            data.Length = 80;
+            data.TestType = "Scratch";
             // Half the tip width in millimetres scaled by 11.811023622047244, which is 300 divided
             // by 25.4 (pixels per millimetre at 300 dpi); a 1 mm tip gives round(5.9) = 6.
             data.ScratchStart = (int)Math.Round((_subject.scratchData.tipWidth / 2.0) * 11.811023622047244, 1);
@@ -306,17 +305,17 @@ namespace VSA
             return (byte)Math.Min(255, Math.Max(0, temp));
         }
         /// <summary>
-        /// Same as NormalizeChannel, but the decoded value is used without the 255 scaling, so it
-        /// lies on 0..1 while the low/high averages are bytes.
+        /// Same as NormalizeChannel: the decoded value is scaled by 255, onto the scale of the
+        /// low/high byte averages.
         /// </summary>
         private byte TexturedNormalizeChannel(byte RGBSource, double channelLow, double channelHigh, double idealLow, double idealHigh)
         {
-            return (byte)Math.Min(255, Math.Max(0, idealLow + ((ColorFunctions.SrgbGammaDecompression((byte)RGBSource)) - channelLow) * (idealHigh - idealLow) / (channelHigh - channelLow)));
+            return (byte)Math.Min(255, Math.Max(0, idealLow + (255 * ColorFunctions.SrgbGammaDecompression((byte)RGBSource) - channelLow) * (idealHigh - idealLow) / (channelHigh - channelLow)));
         }
         /// <summary>
         /// Converts the crop to grey, using either the per-channel scale weighting or the
         /// three-point normalisation, chosen by SinglePointNormalization. It then overwrites each
-        /// interior pixel with a median taken from the source image's blue bytes.
+        /// interior pixel with the median of the grey values at it and its two row neighbours.
         /// </summary>
         private unsafe Bitmap PrepareTexturedImage(Bitmap subImage)
         {
@@ -360,14 +359,19 @@ namespace VSA
             for (int i = 0; i < bmData.Height; i++)
             {
                 byte* bm = (byte*)bmData.Scan0 + i * bmData.Stride;
-                byte* bm2 = (byte*)preTextureBmData.Scan0 + i * preTextureBmData.Stride;
+                // The row's grey values before filtering, so each window reads unfiltered ones.
+                byte[] grey = new byte[bmData.Width];
+                for (int j = 0; j < bmData.Width; j++)
+                {
+                    grey[j] = bm[j * 3];
+                }
                 for (int j = 1; j < bmData.Width - 1; j++)
                 {
                     medianTemp.Clear();
-                    // The window holds only j-1 and j, so the "median" is the lower of the two.
-                    for (int k = j - 1; k < j + 1; k++)
+                    // The window holds j-1, j and j+1.
+                    for (int k = j - 1; k < j + 2; k++)
                     {
-                        medianTemp.Add(bm2[k * 3]);
+                        medianTemp.Add(grey[k]);
                     }
                     medianTemp.Sort();
                     bm[j * 3] = medianTemp[((medianTemp.Count - 1) / 2)];
@@ -433,6 +437,7 @@ namespace VSA
                         MatrixOrder.Append);
                     mDest.TransformPoints(pts);
                     gDest.DrawImage(bmpSrcDupe, pts);
+                    bmpSrcDupe.Dispose();
                     return bmpDest;
                 }
             }
@@ -603,13 +608,15 @@ namespace VSA
                 MessageBox.Show("The target scratch cannot be cropped because part of it's analysis area lies outside of the image.  Scratch " + _subject.scratchName + " " + _subject.StartAnalysisAt.ToString() + " " + bounds.ToString());
             }
 
+            rotated.Dispose();
             Console.WriteLine(bounds.ToString());
             return subImage;
         }
 
         /// <summary>
         /// Per-row background brightness along the mark: the mean of two 2 mm by ~1 mm windows
-        /// beside the track, taken from channel 0 of the grey image. Index 0 corresponds to the row
+        /// beside the track, in the 3 mm margins either side of it (1 to 3 mm and from 3 mm plus
+        /// 1.5 tip widths), taken from channel 0 of the grey image. Index 0 corresponds to the row
         /// 2 mm into the crop.
         /// </summary>
         protected double[] CalculateBackgroundMap(Bitmap brightness)
@@ -629,7 +636,7 @@ namespace VSA
             {
                 // The windows reach 1 mm above row i, so this needs at least a 1 mm margin above
                 // the first row; the crop provides 2 mm.
-                Rectangle leftRegion = new Rectangle(ConvertMmToPixels(2), i - ConvertMmToPixels(1), ConvertMmToPixels(2), ConvertMmToPixels(1) + 1);
+                Rectangle leftRegion = new Rectangle(ConvertMmToPixels(1), i - ConvertMmToPixels(1), ConvertMmToPixels(2), ConvertMmToPixels(1) + 1);
                 Rectangle rightRegion = new Rectangle(ConvertMmToPixels(3 + _subject.scratchData.tipWidth * 1.5), i - ConvertMmToPixels(1), ConvertMmToPixels(2), ConvertMmToPixels(1) + 1);
                 Console.WriteLine("i: " + i.ToString() + " LR: " + leftRegion.ToString());
                 double gammaTemp = _subject.Gamma;

@@ -180,7 +180,7 @@ namespace VSA
 
             ScratchLength = other.ScratchLength;
             MeanNormalLoadAtStart = other.MeanNormalLoadAtStart;
-           
+            SinglePointNormalization = other.SinglePointNormalization;
             StartAnalysisAt = other.StartAnalysisAt;
         }
 
@@ -332,8 +332,9 @@ namespace VSA
             info.AddValue("preProcessedScratchRegionB64", preProcessedScratchRegionB64);
             info.AddValue("preProcessedScratchRegionBytes", preProcessedScratchRegionBytes);
             info.AddValue("Gamma", Gamma);
-            // Version is taken from the instance, which defaults to CurrentVersion, so a newly
-            // created scratch saves as version 4.
+            // Every key is written, so the file is stamped CurrentVersion even for a scratch
+            // loaded from an older one.
+            Version = CurrentVersion;
             info.AddValue("Version", Version);
             info.AddValue("SinglePointNormalization", SinglePointNormalization);
             

@@ -45,6 +45,7 @@ namespace VSA
                     double[] backgroundMap = CalculateBackgroundMap(gray);
 
                     _subject.processedImage = Threshold(gray, backgroundMap);
+                    gray.Dispose();
 
                     // The value stored in ScratchLength is a percentage, not a length. If
                     // TotalMarCountPixels is zero, it becomes NaN or infinity.

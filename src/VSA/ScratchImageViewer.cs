@@ -221,6 +221,11 @@ namespace VSA
             {
                 components.Dispose();
             }
+            if (disposing)
+            {
+                p.Dispose();
+                m.Dispose();
+            }
             base.Dispose(disposing);
         }
 

@@ -67,7 +67,9 @@ namespace VSA
                 {
                     // The Bitmap constructor throws ArgumentException for a zero or oversized
                     // result, which leaves the old image in place.
-                    srcImage = new Bitmap(srcImage, new Size((int)(srcImage.Width * scaleFactor), (int)(srcImage.Height * scaleFactor)));
+                    Bitmap unscaled = srcImage;
+                    srcImage = new Bitmap(unscaled, new Size((int)(unscaled.Width * scaleFactor), (int)(unscaled.Height * scaleFactor)));
+                    unscaled.Dispose();
                 }
                 catch (ArgumentException)
                 {
@@ -268,12 +270,14 @@ namespace VSA
         public void updateSrcImage(string srcImageFileName)
         {
             // A missing or empty path clears both location and image, which the constructor uses
-            // to start empty.
+            // to start empty. The image replaced is released.
+            srcImage?.Dispose();
             if (srcImageFileName != null && srcImageFileName.Length > 0 && System.IO.File.Exists(srcImageFileName))
             {
-                //Load Source Image. (Typically from the WIA automation.)
+                //Load Source Image. (Typically from the WIA automation.) It is read from memory, so
+                // the file is not held open while the project keeps the image.
                 srcImageLocation = srcImageFileName;
-                srcImage = new Bitmap(srcImageLocation);
+                srcImage = new Bitmap(new System.IO.MemoryStream(System.IO.File.ReadAllBytes(srcImageLocation)));
             }
             else
             {

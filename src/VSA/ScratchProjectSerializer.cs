@@ -2,12 +2,14 @@ using AForge.Imaging.Filters;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Bson;
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 
 namespace VSA
@@ -20,11 +22,13 @@ namespace VSA
 
         public void SerializeObject(string filename, ScratchProject sp)
         {
-            Stream FileStream = File.Open(filename, FileMode.Create);
-            BinaryFormatter binaryFormatter = new BinaryFormatter();
+            using (Stream FileStream = File.Open(filename, FileMode.Create))
+            {
+                BinaryFormatter binaryFormatter = new BinaryFormatter();
 
-            binaryFormatter.Serialize(FileStream, sp);
-            FileStream.Close();
+                binaryFormatter.Serialize(FileStream, sp);
+                FileStream.Close();
+            }
         }
 
         string FindConverter()
@@ -61,7 +65,7 @@ namespace VSA
         {
             ScratchProject project = null;
 
-            var ext = Path.GetExtension(filename);
+            var ext = Path.GetExtension(filename).ToLower();
             if (ext == ".jzt")
             {
                 return ReadFromFile(filename, SerializationMode.None);
@@ -70,7 +74,9 @@ namespace VSA
             {
                 using (Stream FileStream = File.Open(filename, FileMode.Open))
                 {
+                    // Only the types a saved project holds are read; any other ends the load.
                     BinaryFormatter binaryFormatter = new BinaryFormatter();
+                    binaryFormatter.Binder = new ProjectBinder();
                     project = (ScratchProject)binaryFormatter.Deserialize(FileStream);
                     FileStream.Close();
                 }
@@ -94,8 +100,19 @@ namespace VSA
                         fileConverPrc.StartInfo = startInfo;
                         fileConverPrc.Start();
                         fileConverPrc.WaitForExit();
-                        return ReadFromFile(tempJson, SerializationMode.PlainJson);
+                        fileConverPrc.Dispose();
+                        // The converted copy is read, then removed.
+                        try
+                        {
+                            return ReadFromFile(tempJson, SerializationMode.PlainJson);
+                        }
+                        finally
+                        {
+                            File.Delete(tempJson);
+                        }
                     }
+                    // Without a converter the failed read is the caller's error.
+                    throw;
                 }
                 else
                 {
@@ -119,6 +136,8 @@ namespace VSA
             catch (Exception ex)
             {
                 Console.WriteLine(ex.Message.ToString());
+                // A failed encoding fails the save rather than writing the project without it.
+                throw;
             }
             return img;
         }
@@ -139,6 +158,8 @@ namespace VSA
             }
             catch
             {
+                // A failed encoding fails the save rather than writing the project without it.
+                throw;
             }
             return bytebuffer;
         }
@@ -148,12 +169,12 @@ namespace VSA
             Bitmap png = null;
             try
             {
+                // The stream stays open: a bitmap reads from its stream for as long as it lives.
                 MemoryStream m = new MemoryStream(Convert.FromBase64String(b64))
                 {
                     Position = 0L
                 };
                 png = (Bitmap)Image.FromStream((Stream)m);
-                m.Close();
             }
             catch
             {
@@ -166,9 +187,9 @@ namespace VSA
             Bitmap png = null;
             try
             {
+                // The stream stays open, as in B64ToBitmap.
                 MemoryStream m = new MemoryStream(byteBuffer) { Position = 0L };
                 png = (Bitmap)Image.FromStream((Stream)m);
-                m.Close();
             }
             catch
             {
@@ -277,6 +298,12 @@ namespace VSA
                     case ".jzt":
                         mode = SerializationMode.GzippedJson;
                         break;
+                    case ".bson":
+                        mode = SerializationMode.Bson;
+                        break;
+                    case ".bgz":
+                        mode = SerializationMode.GzippedBson;
+                        break;
                 }
             }
             switch (mode)
@@ -286,6 +313,21 @@ namespace VSA
                     break;
                 case SerializationMode.GzippedJson:
                     project = ReadGzJson(sourceFile);
+                    break;
+                case SerializationMode.Bson:
+                    using (Stream sourceStream = File.OpenRead(sourceFile))
+                    {
+                        project = ReadBson(sourceStream);
+                    }
+                    break;
+                case SerializationMode.GzippedBson:
+                    using (Stream sourceStream = File.OpenRead(sourceFile))
+                    {
+                        using (GZipStream decompressionStream = new GZipStream(sourceStream, CompressionMode.Decompress))
+                        {
+                            project = ReadBson(decompressionStream);
+                        }
+                    }
                     break;
             }
             if (project != null)
@@ -316,16 +358,27 @@ namespace VSA
             return JsonConvert.DeserializeObject<ScratchProject>(jsonString);
         }
 
+        /// <summary>
+        /// Reads what BsonSerialize writes.
+        /// </summary>
+        private static ScratchProject ReadBson(Stream source)
+        {
+            using (BsonDataReader reader = new BsonDataReader(source))
+            {
+                return new JsonSerializer().Deserialize<ScratchProject>(reader);
+            }
+        }
+
         private void PrepProject(SerializationMode mode, ScratchProject project)
         {
 
             if (IsBinaryMode(mode))
             {
-                project.srcImageBytes = BitmapToBytes(project.srcImage);
+                project.srcImageBytes = project.srcImage == null ? null : BitmapToBytes(project.srcImage);
             }
             else
             {
-                project.srcImageB64 = BitmapToB64(project.srcImage);
+                project.srcImageB64 = project.srcImage == null ? null : BitmapToB64(project.srcImage);
             }
             project.srcImage = null;
 
@@ -418,6 +471,53 @@ namespace VSA
                     return true;
             }
             return false;
+        }
+
+        /// <summary>
+        /// Binds only the types that a saved project, its scratches, their load data and its color
+        /// profile are written with.
+        /// </summary>
+        private sealed class ProjectBinder : SerializationBinder
+        {
+            private static readonly HashSet<Type> AllowedTypes = new HashSet<Type>
+            {
+                typeof(ScratchProject),
+                typeof(Scratch),
+                typeof(List<Scratch>),
+                typeof(ScratchInfo),
+                typeof(ScratchDataViewer.ScratchData),
+                typeof(AnalysisMode),
+                typeof(ColorProfile),
+                typeof(Bitmap),
+                typeof(Point),
+                typeof(Rectangle),
+                typeof(List<double>),
+                typeof(double[]),
+                typeof(double[,]),
+                typeof(ZedGraph.PointPair),
+                typeof(ZedGraph.PointPair[]),
+                typeof(ZedGraph.PointPairList),
+                typeof(Dictionary<string, string>),
+                typeof(KeyValuePair<string, string>),
+                typeof(KeyValuePair<string, string>[]),
+                typeof(Dictionary<int, List<double>>),
+                typeof(Dictionary<int, double>),
+                typeof(KeyValuePair<int, List<double>>),
+                typeof(KeyValuePair<int, List<double>>[]),
+                typeof(KeyValuePair<int, double>),
+                typeof(KeyValuePair<int, double>[]),
+                EqualityComparer<string>.Default.GetType(),
+                EqualityComparer<int>.Default.GetType()
+            };
+
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                var type = Type.GetType(typeName + ", " + assemblyName, false);
+                if (type != null && AllowedTypes.Contains(type))
+                    return type;
+
+                throw new SerializationException("Unexpected type in project: " + typeName);
+            }
         }
     }
 }

@@ -96,7 +96,8 @@ namespace VSA
                 Console.WriteLine(start.FileName + " " + start.Arguments + " " + start.WorkingDirectory);
                 // Blocks until the external tool exits, so the .ppm file exists, if it was
                 // written, before it is read.
-                Process.Start(start).WaitForExit();
+                using (Process process = Process.Start(start))
+                    process.WaitForExit();
                 // The tool writes its output next to the input, with ".ppm" added to the name.
                 Bitmap resultbitmap = ReadBitmapFromPPM(filepath + "\\" + path + ".png.ppm");
                 File.Delete(filepath + "\\" + path + ".png.ppm");

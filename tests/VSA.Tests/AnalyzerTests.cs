@@ -7,11 +7,17 @@ namespace VSA.Tests
     {
         private static Scratch Analyze(AnalysisMode mode, Scratch scratch)
         {
+            Analyzer(mode, scratch);
+            return scratch;
+        }
+
+        private static MarkAnalyzer Analyzer(AnalysisMode mode, Scratch scratch)
+        {
             ScratchProject project = new ScratchProject(null);
             MarkAnalyzer analyzer = MarkAnalyzer.BuildAnalyzer(mode, project, scratch, null);
             analyzer.Mode = mode;
             Assert.True(analyzer.Analyze());
-            return scratch;
+            return analyzer;
         }
 
         [Theory]
@@ -30,6 +36,14 @@ namespace VSA.Tests
         }
 
         [Fact]
+        public void AFaintScratchIsMeasuredAgainstThePanelBesideIt()
+        {
+            // 8 grey levels above the panel, just over the 3 % contrast.
+            Scratch faint = Analyze(AnalysisMode.Standard, Scans.MakeScratch(Scans.DrawScan(bright: 88), "s", null));
+            Assert.InRange(faint.ScratchLength, Scans.LengthMm - Scans.OnsetMm - 0.5, Scans.LengthMm - Scans.OnsetMm + 0.5);
+        }
+
+        [Fact]
         public void ProportionAndFingerLengthComeFromTheMarkedPixels()
         {
             Scratch proportion = Analyze(AnalysisMode.ScratchContrastProportion, Scans.MakeScratch(Scans.DrawScan(), "s", null));
@@ -43,13 +57,17 @@ namespace VSA.Tests
         [Fact]
         public void MarModesGiveTheirResults()
         {
-            // A 3 mm mar path beside the line, bright for the last 12 mm.
-            Scratch barrel = Analyze(AnalysisMode.MarBarrel, Scans.MakeScratch(Scans.DrawScan(top: 164, height: 36), "s", Scans.WriteRecording(Scans.TempDir() + "/r.csv"), 3));
+            // A 3 mm mar path along the line, bright for the last 12 mm.
+            Scratch barrel = Scans.MakeScratch(Scans.DrawScan(top: 182, height: 36), "s", Scans.WriteRecording(Scans.TempDir() + "/r.csv"), 3);
+            MarkAnalyzer analyzer = Analyzer(AnalysisMode.MarBarrel, barrel);
             // WalkMar takes two tip widths off the row where the damage stops being sustained.
             Assert.InRange(barrel.ScratchLength, 5, Scans.LengthMm - Scans.OnsetMm);
             Assert.Contains(barrel.scratchData.data.Contrast, c => c > 0);
+            // Each row of the path is evenly bright or evenly faint, so its contrasts do not spread.
+            foreach (int mm in new[] { 5, 15 })
+                Assert.InRange(analyzer.ContrastStdDev[analyzer.ConvertMmToPixels(1.5 + mm)], 0, 0.5);
 
-            Scratch proportion = Analyze(AnalysisMode.MarContrastProportion, Scans.MakeScratch(Scans.DrawScan(top: 164, height: 36), "s", null, 3));
+            Scratch proportion = Analyze(AnalysisMode.MarContrastProportion, Scans.MakeScratch(Scans.DrawScan(top: 182, height: 36), "s", null, 3));
             // Counted against (tip - 1) mm of width, as MarThreshold counts.
             Assert.InRange(proportion.ScratchLength, 60, 100);
         }

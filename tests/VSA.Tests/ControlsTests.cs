@@ -70,24 +70,55 @@ namespace VSA.Tests
         {
             Controls controls = OpenProject();
             controls.Analyze();
-            foreach (string name in new[] { "copy.vsa", "copy.json", "copy.jzt", "copy.bson", "copy.bgz" })
+            // A scratch read from an older file, with settings made since, and NC depth recorded.
+            Scratch first = controls.project.scratches[0];
+            first.Version = 2;
+            first.Gamma = 1.8;
+            first.SinglePointNormalization = true;
+            first.scratchData.data.ZNCPos[100] = 7;
+            controls.project.ProjectSettings["Operator"] = "A";
+            controls.project.ColorProf.ColorCorrectionMatrix = new double[,] { { 1, 0, 0 }, { 0, 1, 0 }, { 0, 0, 1 } };
+            controls.project.ColorProf.RawValuesMse = new System.Collections.Generic.Dictionary<int, double> { { 1, 0.5 } };
+            controls.project.ColorProf.RawLinearRgbValues = new System.Collections.Generic.Dictionary<int, System.Collections.Generic.List<double>> { { 1, new System.Collections.Generic.List<double> { 0.1, 0.2, 0.3 } } };
+            double depth = first.scratchData.data.ZPos[100];
+            string[] names = { "copy.vsa", "copy.json", "copy.jzt", "copy.bson", "copy.bgz", "copy.JZT" };
+            foreach (string name in names)
                 controls.SaveAs(Path.Combine(dir, name));
 
-            foreach (string name in new[] { "copy.vsa", "copy.json", "copy.jzt" })
+            foreach (string name in names)
             {
+                string path = Path.Combine(dir, name);
+                Assert.NotNull(ScratchProjectSerializer.ReadFromFile(path) ?? new ScratchProjectSerializer().DeSerializeObject(path));
                 Controls reopened = new Controls();
-                reopened.OpenFile(Path.Combine(dir, name));
+                reopened.OpenFile(path);
                 Assert.Equal(2, reopened.project.scratches.Count);
                 Assert.Equal("Scratch 2", reopened.ScratchList.Items[1].Text);
-                Assert.Equal(controls.project.scratches[0].ScratchLength, reopened.project.scratches[0].ScratchLength);
-                Assert.Equal(300, reopened.project.scratches[0].scratchData.data.ZLoad.Count);
-                Assert.NotNull(reopened.project.scratches[0].scanImage);
-                // A reopened project analyses again.
+                Scratch scratch = reopened.project.scratches[0];
+                Assert.Equal(first.ScratchLength, scratch.ScratchLength);
+                Assert.Equal(300, scratch.scratchData.data.ZLoad.Count);
+                Assert.NotNull(scratch.scanImage);
+                Assert.Equal(1.8, scratch.Gamma);
+                Assert.True(scratch.SinglePointNormalization);
+                Assert.Equal(7, scratch.scratchData.data.ZNCPos[100]);
+                Assert.Equal("A", reopened.project.ProjectSettings["Operator"]);
+                Assert.Equal(0.5, reopened.project.ColorProf.RawValuesMse[1]);
+                // A reopened project analyses again, and charts its depth as it was.
                 reopened.Analyze();
                 Assert.InRange(reopened.project.MeanStart, controls.project.MeanStart - 0.5, controls.project.MeanStart + 0.5);
+                ScratchImageViewer siv = reopened.View(scratch);
+                siv.SDV.Close();
+                siv.Close();
+                Assert.Equal(depth, scratch.scratchData.data.ZPos[100]);
+                // Its recording saves as a data file.
+                Assert.True(scratch.scratchData.data.SaveCSVData(path + ".sdf"));
             }
-            Assert.True(new FileInfo(Path.Combine(dir, "copy.bson")).Length > 0);
-            Assert.True(new FileInfo(Path.Combine(dir, "copy.bgz")).Length > 0);
+            // The saved-project reader takes the gzipped JSON name in any case, and refuses a file
+            // that holds other types.
+            Assert.Equal(2, new ScratchProjectSerializer().DeSerializeObject(Path.Combine(dir, "copy.JZT")).scratches.Count);
+            string foreign = Path.Combine(dir, "foreign.vsa");
+            using (Stream stream = File.Create(foreign))
+                new BinaryFormatter().Serialize(stream, new Hashtable { { "a", 1 } });
+            Assert.Throws<SerializationException>(() => new ScratchProjectSerializer().DeSerializeObject(foreign));
         }
 
         [Fact]
@@ -110,6 +141,8 @@ namespace VSA.Tests
             ColorProfile kept = other.project.ColorProf;
             Assert.Throws<SerializationException>(() => other.LoadColorProfile(foreign));
             Assert.Same(kept, other.project.ColorProf);
+            // The refused file is not left open: a profile can be saved over it.
+            other.SaveColorProfile(foreign);
         }
 
         [Fact]
@@ -140,6 +173,29 @@ namespace VSA.Tests
             {
                 siv.Close();
                 sdv.Close();
+            }
+        }
+
+        [Fact]
+        public void AMarScratchWithoutARecordingChartsItsContrastByDistance()
+        {
+            Controls controls = OpenProject(AnalysisMode.MarBarrel);
+            Scratch scratch = controls.project.scratches[0];
+            scratch.scanImage = Scans.DrawScan(top: 182, height: 36);
+            scratch.scratchData.tipWidth = 3;
+            scratch.scratchData.data = new ScratchDataViewer.ScratchData();
+            controls.Analyze();
+
+            ScratchImageViewer siv = controls.View(scratch);
+            try
+            {
+                Assert.True(siv.SDV.GraphLoaded);
+                Assert.Equal("Distance (mm)", siv.SDV.DataChart.GraphPane.XAxis.Title.Text);
+            }
+            finally
+            {
+                siv.Close();
+                siv.SDV.Close();
             }
         }
 

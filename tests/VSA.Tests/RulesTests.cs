@@ -73,14 +73,21 @@ namespace VSA.Tests
             Assert.False(project.addScratch(Scans.MakeScratch(null, "A", null)));
 
             // Updating under the old name renames it in place; an unknown name adds a copy.
-            Scratch renamed = Scans.MakeScratch(null, "B", null);
+            Scratch renamed = Scans.MakeScratch(null, "B", Scans.WriteRecording(Path.Combine(Scans.TempDir(), "r.csv")));
             renamed.ScratchLength = 7;
+            renamed.SinglePointNormalization = true;
             project.updateScratch(renamed, "A");
             project.updateScratch(Scans.MakeScratch(null, "C", null), "missing");
 
             Assert.Equal(new[] { "B", "C" }, project.scratches.Select(s => s.scratchName));
             Assert.Equal(7, project.scratches[0].ScratchLength);
+            Assert.True(project.scratches[0].SinglePointNormalization);
             Assert.NotSame(renamed, project.scratches[0]);
+            // The copied recording keeps its test type, tares and depth.
+            ScratchData copied = project.scratches[0].scratchData.data;
+            Assert.Equal("Scratch", copied.TestType);
+            Assert.Equal(renamed.scratchData.data.Tare, copied.Tare);
+            Assert.Equal(renamed.scratchData.data.ZPos, copied.ZPos);
             Assert.True(project.removeScratch("B"));
             Assert.False(project.removeScratch("B"));
             Assert.Equal(-1, project.findScratch("B"));
@@ -101,7 +108,7 @@ namespace VSA.Tests
         public void TheOlderSampleIdFormatLoadsWithItsTareAndSign()
         {
             string path = Path.Combine(Scans.TempDir(), "old.txt");
-            List<string> lines = new List<string> { "Sample ID: 4", "Scratch Length: 10", "Starting Load: 2", "Ending Load: 30", "Scratch Velocity: 10", "ZLoad Tare Value: 0.5", "Comments:", "" };
+            List<string> lines = new List<string> { "Sample ID: 4", "Scratch Length: 10", "Starting Load: 2", "Ending Load: 30", "Scratch Velocity: 50", "ZLoad Tare Value: 0.5", "Comments:", "" };
             for (int i = 0; i < 600; i++)
                 lines.Add(string.Format("{0},{1},{2}", i / 1000.0, i < 200 ? 0.01 : 1.5, 3.5));
             File.WriteAllLines(path, lines);
@@ -117,6 +124,28 @@ namespace VSA.Tests
             data.ScratchStart = 0;
             data.FindScratchStart();
             Assert.Equal(202, data.ScratchStart);
+
+            // The older-format writer's file reloads with the same loads.
+            string saved = Path.Combine(Scans.TempDir(), "old-saved.txt");
+            data.SaveScratch3Version(saved);
+            ScratchData reloaded = new ScratchData();
+            Assert.True(reloaded.LoadData(saved));
+            Assert.Equal(data.XLoad, reloaded.XLoad);
+            Assert.Equal(data.ZLoad, reloaded.ZLoad);
+        }
+
+        [Fact]
+        public void TheDepthIsShiftedEitherWayToItsStablePoint()
+        {
+            List<double> depth = Enumerable.Range(1, 300).Select(i => (double)i).ToList();
+            ScratchData data = new ScratchData();
+
+            List<double> left = data.ShiftList(depth, -150);
+            Assert.Equal(new double[] { 151, 300, 0 }, new[] { left[0], left[149], left[150] });
+            List<double> right = data.ShiftList(depth, 150);
+            Assert.Equal(new double[] { 0, 1, 150 }, new[] { right[149], right[150], right[299] });
+            // Shifts of less than 100 samples leave the depth as it is.
+            Assert.Same(depth, data.ShiftList(depth, -99));
         }
 
         [Fact]

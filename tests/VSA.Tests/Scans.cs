@@ -23,9 +23,9 @@ namespace VSA.Tests
 
         /// <summary>
         /// With a period, the bright part is dashes of 'on' pixels every 'period' pixels. The
-        /// mark is 'height' pixels across from 'top'; a mar path lies beside its line.
+        /// mark is 'height' pixels across from 'top'; a mar path lies along its line.
         /// </summary>
-        public static Bitmap DrawScan(int on = 0, int period = 0, int top = 197, int height = 6)
+        public static Bitmap DrawScan(int on = 0, int period = 0, int top = 197, int height = 6, int bright = 200)
         {
             Bitmap scan = new Bitmap(1000, 400, PixelFormat.Format24bppRgb);
             scan.SetResolution(300, 300);
@@ -35,14 +35,15 @@ namespace VSA.Tests
                 g.Clear(Color.FromArgb(80, 80, 80));
                 g.FillRectangle(new SolidBrush(Color.FromArgb(84, 84, 84)), onsetX, top, EndPoint.X - onsetX, height);
                 for (int x = StartPoint.X; x < onsetX; x += period > 0 ? period : onsetX)
-                    g.FillRectangle(new SolidBrush(Color.FromArgb(200, 200, 200)), x, top, Math.Min(period > 0 ? on : onsetX - x, onsetX - x), height);
+                    g.FillRectangle(new SolidBrush(Color.FromArgb(bright, bright, bright)), x, top, Math.Min(period > 0 ? on : onsetX - x, onsetX - x), height);
             }
             return scan;
         }
 
         /// <summary>
-        /// Normal load rising 1 N a millimetre from 1 N at the scratch start (sample 50), at
-        /// 10 mm/s and 100 samples/s, in the version 8 text layout.
+        /// Normal load rising 1 N a millimetre from 1 N at the scratch start (sample 50), and the
+        /// depth 2 um a millimetre below the surface, at 10 mm/s and 100 samples/s, in the
+        /// version 8 text layout.
         /// </summary>
         public static string WriteRecording(string path)
         {
@@ -67,7 +68,7 @@ namespace VSA.Tests
             for (int i = 0; i < 300; i++)
             {
                 double mm = Math.Max(0, Math.Min(20, (i - 50) / 10.0));
-                sb.AppendLine(string.Format("{0:0.000000},{1:0.000000},{2:0.000000},{3:0.000000},0.000000,0.000000,0,0", i / 100.0, 0.3 * (1 + mm), 1 + mm, mm));
+                sb.AppendLine(string.Format("{0:0.000000},{1:0.000000},{2:0.000000},{3:0.000000},{4:0.000000},0.000000,0,0", i / 100.0, 0.3 * (1 + mm), 1 + mm, mm, -2 * mm));
             }
             File.WriteAllText(path, sb.ToString());
             return path;

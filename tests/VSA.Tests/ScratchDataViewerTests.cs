@@ -14,6 +14,19 @@ namespace VSA.Tests
 
         private static string Label(Form form, string name) => ControlsTests.Label(form, name);
 
+        /// <summary>
+        /// The recording with its header lines changed, given as pairs of old and new line.
+        /// </summary>
+        private string Variant(params string[] changes)
+        {
+            string text = File.ReadAllText(recording);
+            for (int i = 0; i < changes.Length; i += 2)
+                text = text.Replace(changes[i] + "\r\n", changes[i + 1] + "\r\n").Replace(changes[i] + "\n", changes[i + 1] + "\n");
+            string path = Path.Combine(Scans.TempDir(), "variant.csv");
+            File.WriteAllText(path, text);
+            return path;
+        }
+
         [Fact]
         public void ARecordingLoadsChartsAndShowsTheValuesAtTheLine()
         {
@@ -30,12 +43,51 @@ namespace VSA.Tests
             Assert.Equal("1.800", Label(viewer, "XLoadValue"));
             Assert.Equal("5.000", Label(viewer, "XPositionValue"));
             Assert.Equal("5.000", Label(viewer, "DistanceMMValue"));
+            // The chart's save dialog opens in the recording's folder.
+            Assert.Equal(Path.GetDirectoryName(recording), viewer.InitialDirectory);
+        }
+
+        [Fact]
+        public void OtherSpeedsAndTestTypesChartByDistanceUnderTheLine()
+        {
+            // 30 mm/s at 100 samples/s is 3.33 samples a millimetre, not 3.
+            Viewer viewer = new Viewer(true, Variant("Scratch Rate (mm/s): 10", "Scratch Rate (mm/s): 30"));
+            ZedGraph.PointPair point = viewer.data.gZLoad[60];
+            viewer.SetLineElement(point.X);
+            Assert.Equal(String.Format("{0:0.000}", point.Y), Label(viewer, "ZLoadValue"));
+
+            // A constant-depth recording shorter than its length is charted whole, by distance.
+            viewer = new Viewer(true, Variant("Test Type: Scratch", "Test Type: Constant-Depth", "Scratch Length (mm): 20", "Scratch Length (mm): 40"));
+            Assert.Equal(15, viewer.data.gZLoad[150].X, 9);
+        }
+
+        [Fact]
+        public void TheLeadInComesOffThePositionsOnce()
+        {
+            // 200 ms at 10 mm/s is 2 mm of lead-in; the header's 30 mm is far from the 20 mm
+            // travelled, and no start is recorded.
+            ScratchData data = new ScratchData();
+            Assert.True(data.LoadData(Variant("Lead In (ms): 0", "Lead In (ms): 200", "Scratch Start: 50", "Scratch Start: 0", "Scratch Length (mm): 20", "Scratch Length (mm): 30")));
+
+            Assert.Equal(20, data.Length);
+            Assert.Equal(13, data.XPos[200], 9);
+            // The search finds no start, so each mean looked up searches again.
+            data.CalculateMeanAtScratchPosition(5, 0.5);
+            data.CalculateMeanAtScratchPosition(5, 0.5);
+            Assert.Equal(0, data.ScratchStart);
+            Assert.Equal(13, data.XPos[200], 9);
         }
 
         [Fact]
         public void ASavedRecordingReopensWithTheSameLoadsAndPositions()
         {
             Viewer viewer = new Viewer(true, recording);
+            // NC depth, as recorded, and contrast, as a mar analysis leaves it.
+            for (int i = 0; i < 300; i++)
+            {
+                viewer.data.ZNCPos[i] = i / 4.0;
+                viewer.data.Contrast.Add(i / 10.0);
+            }
             string saved = Path.Combine(Scans.TempDir(), "saved.sdf");
             viewer.data.SaveCSVData(saved);
 
@@ -47,8 +99,12 @@ namespace VSA.Tests
             Assert.Equal(viewer.data.ZLoad, reopened.data.ZLoad);
             Assert.Equal(viewer.data.XPos, reopened.data.XPos);
             Assert.Equal(viewer.data.ZPos, reopened.data.ZPos);
+            Assert.Equal(viewer.data.ZNCPos, reopened.data.ZNCPos);
+            Assert.Equal(viewer.data.Contrast, reopened.data.Contrast);
             Assert.Equal(viewer.data.ScratchStart, reopened.data.ScratchStart);
             Assert.Equal("Scratch", reopened.data.TestType);
+            // The file read is not left open: it can be saved over.
+            reopened.data.SaveCSVData(saved);
         }
 
         [Fact]
