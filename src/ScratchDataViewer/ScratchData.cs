@@ -361,8 +361,9 @@ namespace ScratchDataViewer
             {
                 ZNCPos = (List<double>)info.GetValue("ZNCPos", typeof(List<double>));
                 LeadInRemoved = (bool)info.GetValue("LeadInRemoved", typeof(bool));
-                ZPositionFixed = (bool)info.GetValue("ZPositionFixed", typeof(bool));
             }
+            // A stored recording's depth was fixed when the recording was loaded.
+            ZPositionFixed = true;
             sTime = (List<Double>)info.GetValue("sTime",typeof(List<Double>));
             sXLoad = (List<Double>)info.GetValue("sXLoad",typeof(List<Double>));
             sZLoad = (List<Double>)info.GetValue("sZLoad",typeof(List<Double>));
@@ -462,7 +463,6 @@ namespace ScratchDataViewer
             info.AddValue("IsKatoFile", IsKatoFile);
             info.AddValue("TestType", TestType);
             info.AddValue("LeadInRemoved", LeadInRemoved);
-            info.AddValue("ZPositionFixed", ZPositionFixed);
         }
 
         /// <summary>
