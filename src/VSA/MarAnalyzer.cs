@@ -371,7 +371,7 @@ namespace VSA
                     contrast = true;
                 }
             }
-            _subject.scratchData.data.FindScratchStart();
+            _subject.scratchData.data?.FindScratchStart();
             processed.UnlockBits(dataA);
             using (Graphics graphics = Graphics.FromImage(processed))
             using (Pen pen = new(Color.FromArgb(0, 255, 0))) // NB: greyscale images become colored outlines due to antialiasing
@@ -715,6 +715,11 @@ namespace VSA
             }
 
             processed.UnlockBits(dataA);
+
+            // A scratch with no data set at all is left without one, as the analyzers leave its
+            // load alone.
+            if (_subject.scratchData.data == null)
+                return processed;
 
             // Without recorded load data the data set is filled from the contrast curve; otherwise
             // only the start is located.

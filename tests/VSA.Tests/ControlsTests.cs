@@ -180,11 +180,17 @@ namespace VSA.Tests
         public void AMarScratchWithoutARecordingChartsItsContrastByDistance()
         {
             Controls controls = OpenProject(AnalysisMode.MarBarrel);
+            foreach (Scratch each in controls.project.scratches)
+            {
+                each.scanImage = Scans.DrawScan(top: 182, height: 36);
+                each.scratchData.tipWidth = 3;
+            }
             Scratch scratch = controls.project.scratches[0];
-            scratch.scanImage = Scans.DrawScan(top: 182, height: 36);
-            scratch.scratchData.tipWidth = 3;
             scratch.scratchData.data = new ScratchDataViewer.ScratchData();
+            controls.project.scratches[1].scratchData.data = null;
             controls.Analyze();
+            // A scratch with no data set at all is measured and shows no load.
+            Assert.Equal("-", controls.ScratchList.Items[1].SubItems[2].Text);
 
             ScratchImageViewer siv = controls.View(scratch);
             try
