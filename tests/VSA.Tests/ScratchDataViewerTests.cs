@@ -21,7 +21,7 @@ namespace VSA.Tests
         {
             string text = File.ReadAllText(recording);
             for (int i = 0; i < changes.Length; i += 2)
-                text = text.Replace(changes[i] + "\r\n", changes[i + 1] + "\r\n").Replace(changes[i] + "\n", changes[i + 1] + "\n");
+                text = text.Replace(changes[i], changes[i + 1]);
             string path = Path.Combine(Scans.TempDir(), "variant.csv");
             File.WriteAllText(path, text);
             return path;
