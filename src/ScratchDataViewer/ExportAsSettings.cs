@@ -4,6 +4,11 @@ using System.Windows.Forms;
 namespace ScratchDataViewer
 {
     /// <summary>
+    /// Raised with the export image dimensions in pixels after they change.
+    /// </summary>
+    public delegate void ExportParametersUpdatedHandler(int Width, int Height);
+
+    /// <summary>
     /// Asks for the exported chart's size in pixels; OK raises ExportParametersUpdated with it.
     /// </summary>
     public partial class ExportAsSettings : Form

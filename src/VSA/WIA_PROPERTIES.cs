@@ -27,11 +27,3 @@ namespace VSA
 
     }
 }
-
-namespace ScratchDataViewer
-{
-    /// <summary>
-    /// Raised with the export image dimensions in pixels after they change.
-    /// </summary>
-    public delegate void ExportParametersUpdatedHandler(int Width, int Height);
-}
