@@ -37,7 +37,7 @@ namespace ScratchDataViewer
         private Label ZLoadValue;
         private Label ZPositionValue;
         private Label XPositionValue;
-        private LineObj lo;
+        private LineObj cursorLine;
         public bool ShowComparator;
         public VSA.ScratchImageViewer SIV;
         private Label DistanceMMValue;
@@ -180,18 +180,18 @@ namespace ScratchDataViewer
             // Cursor X axis value minus the first plotted X, so the first sample maps to index 0
             // whatever the axis origin.
             double offset = XPosition - MinimumXPosition;
-            double CapTo360Peaks;
+            double samplesPerUnit;
             // Samples per axis unit is CaptureRate / Velocity, the PointsPerMM the plot is drawn
             // with; with zero or negative Velocity a fixed 12 is used so the division never throws.
             if (data.Velocity > 0)
-                CapTo360Peaks = (double)data.CaptureRate / data.Velocity;
+                samplesPerUnit = (double)data.CaptureRate / data.Velocity;
             else
-                CapTo360Peaks = 12;
+                samplesPerUnit = 12;
 
             // Scratch and Constant-Depth tests plot against distance, so the offset is scaled to a
             // sample index and rounded, e.g. offset 2.5 at 12 per unit gives (int)(30 + 0.5) = 30.
             // Other test types truncate the offset directly.
-            int pos = (data.TestType == "Scratch" || data.TestType == "Constant-Depth") ? (int)(offset * CapTo360Peaks + 0.5) : (int)offset;
+            int pos = (data.TestType == "Scratch" || data.TestType == "Constant-Depth") ? (int)(offset * samplesPerUnit + 0.5) : (int)offset;
             DistanceMMValue.Text = String.Format("{0:0.000}", XPosition);
             // Shows the absolute sample position in seconds: DataOffset plus the index, divided by
             // CaptureRate.
@@ -220,28 +220,28 @@ namespace ScratchDataViewer
                 {
                     // Only one comparator line exists at a time; the old one is removed before the
                     // new one is added.
-                    if (null != lo)
+                    if (null != cursorLine)
                     {
-                        DataChart.GraphPane.GraphObjList.Remove(lo);
-                        lo = null;
+                        DataChart.GraphPane.GraphObjList.Remove(cursorLine);
+                        cursorLine = null;
                     }
 
                     // Vertical line at the requested position across the Y range
-                    lo = new LineObj(XPosition, DataChart.GraphPane.YAxis.Scale.Min, XPosition, DataChart.GraphPane.YAxis.Scale.Max);
+                    cursorLine = new LineObj(XPosition, DataChart.GraphPane.YAxis.Scale.Min, XPosition, DataChart.GraphPane.YAxis.Scale.Max);
                     // Add the Line Object to the Graph
-                    DataChart.GraphPane.GraphObjList.Add(lo);
+                    DataChart.GraphPane.GraphObjList.Add(cursorLine);
                     DataChart.Refresh();
                 }
             }
             else
             {
-                // When the comparator is off, the line stays in lo but is taken off the pane, so
-                // turning it on again replaces it cleanly.
-                if (DataChart.GraphPane != null && lo != null)
+                // When the comparator is off, the line stays in cursorLine but is taken off the
+                // pane, so turning it on again replaces it cleanly.
+                if (DataChart.GraphPane != null && cursorLine != null)
                 {
-                    if (true == DataChart.GraphPane.GraphObjList.Contains(lo))
+                    if (true == DataChart.GraphPane.GraphObjList.Contains(cursorLine))
                     {
-                        DataChart.GraphPane.GraphObjList.Remove(lo);
+                        DataChart.GraphPane.GraphObjList.Remove(cursorLine);
                         DataChart.Refresh();
                     }
                 }
@@ -305,17 +305,9 @@ namespace ScratchDataViewer
                 string[] midparts = GraphTitle.Split('_');
 
 
-                // Only the first two underscore segments reach the title; tmp is built but not
-                // used.
+                // Only the first two underscore segments reach the title.
                 if (1 < midparts.Length)
                 {
-                    string tmp = midparts[0];
-                    // reasonable assumption: string[0]_string[1], so strip out string[1]
-                    for (int j = 1; j < midparts.Length - 1; j++)
-                    {
-                        tmp += "_";
-                        tmp += midparts[j];
-                    }
                     GraphTitle = midparts[0] + ", Scratch " + midparts[1];
                 }
                 else
@@ -353,8 +345,6 @@ namespace ScratchDataViewer
             if (data.ZLoad == null || data.ZLoad.Count == 0)
                 return;
 
-            // get a reference to the GraphPane
-            GraphPane myPane = new GraphPane();
             // Sets the tolerance on the library-wide default pane, not on the chart's own pane.
             GraphPane.Default.NearestTol = 5;
 
@@ -433,14 +423,14 @@ namespace ScratchDataViewer
             MinimumXPosition = data.gXLoad[0].X;
 
             // Gather SCoFAverage over the later part of the scratch, up to the end of the Length.
-            int CapTo360Peaks = (int)((double)data.Length * (double)data.CaptureRate / (double)data.Velocity);
+            int lengthSamples = (int)((double)data.Length * data.CaptureRate / data.Velocity);
             int count = 0;
             SCoFAverage = 0;
             SCoFStdDev = 0;
 
             // Statistics skip the first 30% of that count (1/5 + 1/10, integer division), e.g.
             // indices 360 to 1199 for 1200, and stop early if gSCoF is shorter.
-            for (int i = CapTo360Peaks / 5 + CapTo360Peaks / 10; i < CapTo360Peaks && i < data.gSCoF.Count; i++)
+            for (int i = lengthSamples / 5 + lengthSamples / 10; i < lengthSamples && i < data.gSCoF.Count; i++)
             {
                 count++;
                 SCoFAverage += data.gSCoF[i].Y;
@@ -454,7 +444,7 @@ namespace ScratchDataViewer
 
             // The second pass needs the finished mean. adjustedMin and adjustedMax start at 0, so
             // they always include 0, and they are not used afterwards.
-            for (int i = CapTo360Peaks / 5 + CapTo360Peaks / 10; i < CapTo360Peaks && i < data.gSCoF.Count; i++)
+            for (int i = lengthSamples / 5 + lengthSamples / 10; i < lengthSamples && i < data.gSCoF.Count; i++)
             {
                 SCoFStdDev += (data.gSCoF[i].Y - SCoFAverage) * (data.gSCoF[i].Y - SCoFAverage);
                 if (adjustedMin > data.gSCoF[i].Y)
@@ -500,21 +490,20 @@ namespace ScratchDataViewer
                 {
                     // Length of the plotted data in axis units, e.g. 1500 samples at 1200/10 = 120
                     // per unit gives 12.
-                    int CapTo360Peaks = (int)((data.gXLoad.Count)  / ((double)data.CaptureRate / (double)data.Velocity));
+                    int plottedLength = (int)(data.gXLoad.Count / ((double)data.CaptureRate / data.Velocity));
                     // When the file declares more points than were loaded, the axis starts at 0;
                     // otherwise the surplus over Length is split around the scratch, e.g. 12 - 10
                     // gives a range from -1 to 11.
                     if (data.DataPoints > data.XLoad.Count)
                     {
                         DataChart.GraphPane.XAxis.Scale.Min = 0;
-                        DataChart.GraphPane.XAxis.Scale.Max = CapTo360Peaks;
+                        DataChart.GraphPane.XAxis.Scale.Max = plottedLength;
                     }
                     else
                     {
-                        int l = data.Length;
-                        int diff = CapTo360Peaks - l;
+                        int diff = plottedLength - data.Length;
                         DataChart.GraphPane.XAxis.Scale.Min = -(diff) / 2;
-                        DataChart.GraphPane.XAxis.Scale.Max = CapTo360Peaks - (diff) / 2;
+                        DataChart.GraphPane.XAxis.Scale.Max = plottedLength - (diff) / 2;
                     }
                 }
                 else
@@ -871,7 +860,7 @@ namespace ScratchDataViewer
             this.MilsOrMicros.Text = "Depth in Mils";
             this.MilsOrMicros.UseVisualStyleBackColor = true;
             this.MilsOrMicros.Visible = false;
-            this.MilsOrMicros.CheckedChanged += new System.EventHandler(this.checkBox1_CheckedChanged);
+            this.MilsOrMicros.CheckedChanged += new System.EventHandler(this.MilsOrMicros_CheckedChanged);
             // 
             // label3
             // 
@@ -1082,7 +1071,7 @@ namespace ScratchDataViewer
 
         }
 
-        private void checkBox1_CheckedChanged(object sender, EventArgs e)
+        private void MilsOrMicros_CheckedChanged(object sender, EventArgs e)
         {
 
         }
@@ -1110,25 +1099,25 @@ namespace ScratchDataViewer
 
         private void scratchPropertiesToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            ScratchProperties p = new ScratchProperties();
+            ScratchProperties properties = new ScratchProperties();
             if(data != null)
             {
-                p.label1ScratchStart.Text = data.ScratchStart.ToString();
-                p.label1Velocity.Text = data.Velocity.ToString();
+                properties.label1ScratchStart.Text = data.ScratchStart.ToString();
+                properties.label1Velocity.Text = data.Velocity.ToString();
                 // Tare index order used here: 0 X load, 1 Z load, 2 X position, 3 Z depth.
-                p.label1XPositionTare.Text = data.Tare[2].ToString();
-                p.labelCaptureRate.Text = data.CaptureRate.ToString();
-                p.labelComments.Text = data.Comments;
-                p.labelEndLoad.Text = data.EndLoad.ToString();
-                p.labelLength.Text = data.Length.ToString();
-                p.labelMHC.Text = data.MHC.ToString();
-                p.labelStartLoad.Text = data.StartLoad.ToString();
-                p.labelVersion.Text = data.Version.ToString();
-                p.labelXLoadTare.Text = data.Tare[0].ToString();
-                p.labelZDepthTare.Text = data.Tare[3].ToString();
-                p.labelZLoadTare.Text = data.Tare[1].ToString();
+                properties.label1XPositionTare.Text = data.Tare[2].ToString();
+                properties.labelCaptureRate.Text = data.CaptureRate.ToString();
+                properties.labelComments.Text = data.Comments;
+                properties.labelEndLoad.Text = data.EndLoad.ToString();
+                properties.labelLength.Text = data.Length.ToString();
+                properties.labelMHC.Text = data.MHC.ToString();
+                properties.labelStartLoad.Text = data.StartLoad.ToString();
+                properties.labelVersion.Text = data.Version.ToString();
+                properties.labelXLoadTare.Text = data.Tare[0].ToString();
+                properties.labelZDepthTare.Text = data.Tare[3].ToString();
+                properties.labelZLoadTare.Text = data.Tare[1].ToString();
             }
-            p.Show();
+            properties.Show();
         }
 
         private void aboutToolStripMenuItem_Click_1(object sender, EventArgs e)
@@ -1163,38 +1152,38 @@ namespace ScratchDataViewer
             // Zero or negative sizes from the settings form fall back to 640 by 480.
             if (width <= 0 || height <= 0)
             {
-                width = (int)640;
-                height = (int)480;
+                width = 640;
+                height = 480;
             }
 
             // A cancelled dialog still holds the preset GraphTitle file name, so only OK writes.
             if (dlg.ShowDialog() == DialogResult.OK && dlg.FileName != "")
             {
-                Bitmap b = new Bitmap(width, height);
+                Bitmap bitmap = new Bitmap(width, height);
                 // DrawToBitmap draws at the control's own size; a bitmap larger than the chart
                 // leaves the rest blank and a smaller one crops it.
-                DataChart.DrawToBitmap(b, new Rectangle(new Point(0, 0), new Size(b.Width, b.Height)));
+                DataChart.DrawToBitmap(bitmap, new Rectangle(new Point(0, 0), new Size(bitmap.Width, bitmap.Height)));
                 FileInfo fi = new FileInfo(dlg.FileName);
                 switch (fi.Extension.ToUpper())
                 {
                     case ".JPEG":
                     case ".JPG":
-                        b.Save(dlg.FileName, System.Drawing.Imaging.ImageFormat.Jpeg);
+                        bitmap.Save(dlg.FileName, System.Drawing.Imaging.ImageFormat.Jpeg);
                         break;
                     case ".BMP":
-                        b.Save(dlg.FileName, System.Drawing.Imaging.ImageFormat.Bmp);
+                        bitmap.Save(dlg.FileName, System.Drawing.Imaging.ImageFormat.Bmp);
                         break;
                     case ".PNG":
-                        b.Save(dlg.FileName, System.Drawing.Imaging.ImageFormat.Png);
+                        bitmap.Save(dlg.FileName, System.Drawing.Imaging.ImageFormat.Png);
                         break;
                     case ".GIF":
-                        b.Save(dlg.FileName, System.Drawing.Imaging.ImageFormat.Gif);
+                        bitmap.Save(dlg.FileName, System.Drawing.Imaging.ImageFormat.Gif);
                         break;
                     // Any other extension writes nothing and gives no message.
                     default:
                         break;
                 }
-                b.Dispose();
+                bitmap.Dispose();
             }
         }
 

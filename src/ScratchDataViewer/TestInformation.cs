@@ -35,13 +35,13 @@ namespace ScratchDataViewer
 
         public void SetKeyPressHandler()
         {
-            KeyPress += ScratchDataViewer_KeyPress;
+            KeyPress += TestInformation_KeyPress;
         }
 
-        private void ScratchDataViewer_KeyPress(object sender, KeyPressEventArgs e)
+        private void TestInformation_KeyPress(object sender, KeyPressEventArgs e)
         {
             // Character 27 is Escape, which closes the window.
-            if (e.KeyChar == ((char)(27)))
+            if (e.KeyChar == 27)
             {
                 Close();
             }

@@ -15,8 +15,8 @@ namespace VSA
         public ScratchDataViewer.ScratchDataViewer SDV;
         public Scratch displayScratch;
 
-        private Pen p;
-        private Pen m;
+        private Pen cursorPen;
+        private Pen markerPen;
         private int lineposition;
 
         /// <summary>
@@ -47,8 +47,8 @@ namespace VSA
 
         public ScratchImageViewer()
         {
-            p = new Pen(Color.White); p.Width = 1;
-            m = new Pen(Color.Violet); m.Width = 1;
+            cursorPen = new Pen(Color.White); cursorPen.Width = 1;
+            markerPen = new Pen(Color.Violet); markerPen.Width = 1;
 
             displayMarker = false;
             marker = 0;
@@ -75,7 +75,7 @@ namespace VSA
             if (startAnalysisFromToolStripMenuItem.Checked)
             {
                 startAnalysisFromToolStripMenuItem.Checked = false;
-                p.Color = Color.White;
+                cursorPen.Color = Color.White;
                 marker = e.X;
                 displayMarker = true;
                 // Stored relative to the scratch start, so a click exactly at the offset position
@@ -122,19 +122,19 @@ namespace VSA
             Graphics g = e.Graphics;
             // Panel coordinates are shifted by the images' 3-pixel inset, and the line runs past
             // the top image to cover both images and the gap between them.
-            g.DrawLine(p, new Point(lineposition + 3, 0), new Point(lineposition + 3, ScratchImage.Height + 104));
+            g.DrawLine(cursorPen, new Point(lineposition + 3, 0), new Point(lineposition + 3, ScratchImage.Height + 104));
             if (displayMarker)
             {
-                g.DrawLine(m, new Point(marker + 3, 0), new Point(marker + 3, ScratchImage.Height + 104));
+                g.DrawLine(markerPen, new Point(marker + 3, 0), new Point(marker + 3, ScratchImage.Height + 104));
             }
         }
         private void ScratchImage_Paint(object sender, PaintEventArgs e)
         {
             Graphics g = e.Graphics;
-            g.DrawLine(p, new Point(lineposition, 0), new Point(lineposition, ScratchImage.Height));
+            g.DrawLine(cursorPen, new Point(lineposition, 0), new Point(lineposition, ScratchImage.Height));
             if (displayMarker)
             {
-                g.DrawLine(m, new Point(marker, 0), new Point(marker, ScratchImage.Height));
+                g.DrawLine(markerPen, new Point(marker, 0), new Point(marker, ScratchImage.Height));
             }
             // Repainting the top image also repaints the raw image so both show the same cursor.
             if (sender == ScratchImage)
@@ -146,7 +146,7 @@ namespace VSA
         private void ScratchRawImage_Paint(object sender, PaintEventArgs e)
         {
             Graphics g = e.Graphics;
-            g.DrawLine(p, new Point(lineposition, 0), new Point(lineposition, ScratchImage.Height));
+            g.DrawLine(cursorPen, new Point(lineposition, 0), new Point(lineposition, ScratchImage.Height));
             // This handler is attached to the raw image only, so this branch is not taken there;
             // keeping it out prevents the two paint handlers from refreshing each other in a loop.
             if (sender == ScratchImage)
@@ -205,7 +205,7 @@ namespace VSA
         {
             startAnalysisFromToolStripMenuItem.Checked = true;
             // Hot pink cursor signals that the next click on the image sets the analysis start.
-            p.Color = Color.HotPink;
+            cursorPen.Color = Color.HotPink;
         }
 
         private void clearToolStripMenuItem_Click(object sender, EventArgs e)
@@ -223,8 +223,8 @@ namespace VSA
             }
             if (disposing)
             {
-                p.Dispose();
-                m.Dispose();
+                cursorPen.Dispose();
+                markerPen.Dispose();
             }
             base.Dispose(disposing);
         }
