@@ -91,20 +91,20 @@ namespace ScratchDataViewer
         /// </summary>
         public double CalculateMeanAt(int offset, int radius)
         {
-            int l = 0;
+            int first = 0;
             if (offset - radius >= 0)
             {
-                l = offset - radius;
+                first = offset - radius;
             }
-            double data = 0.0;
+            double sum = 0.0;
             // Windows cut off at either end still divide by the full width 2*radius+1. For example
             // offset 1 and radius 3 sum indices 0..4 and divide by 7.
-            for (int j = l; (j < (offset + radius + 1)) && (j < ZLoad.Count); j++)
+            for (int j = first; (j < (offset + radius + 1)) && (j < ZLoad.Count); j++)
             {
-                data += ZLoad[j];
+                sum += ZLoad[j];
             }
-            data /= (radius * 2 + 1);
-            return data;
+            sum /= (radius * 2 + 1);
+            return sum;
         }
 
         /// <summary>
@@ -472,7 +472,7 @@ namespace ScratchDataViewer
         public bool FindLineStartingWith(ref StreamReader sr, String StartsWith, out String Line)
         {
             TempComments = null;
-            bool FoundLine = true;
+            bool Searching = true;
             Line = "";
 
             do
@@ -485,7 +485,7 @@ namespace ScratchDataViewer
                     if (Line.Length >= StartsWith.Length)
                     {
                         if (StartsWith == Line.Substring(0, StartsWith.Length))
-                            FoundLine = false;
+                            Searching = false;
                         else
                         {
                             TempComments += Line + "\n";
@@ -498,7 +498,7 @@ namespace ScratchDataViewer
                 }
                 else
                     return false;
-            } while (FoundLine == true);
+            } while (Searching == true);
 
             return true;
         }
@@ -585,18 +585,18 @@ namespace ScratchDataViewer
         /// </summary>
         public bool SaveCSVData(String filename)
         {
-            bool ContrastDataPresent = false;
+            bool PositionDataPresent = false;
 
             // XPos left all zero means no position was recorded, so a ramp is synthesized below.
             for (int i = 0; i < this.XPos.Count; i++)
             {
                 if (this.XPos[i] != 0.0)
                 {
-                    ContrastDataPresent = true;
+                    PositionDataPresent = true;
                     break;
                 }
             }
-            if ((this.Version < 0) || (ContrastDataPresent == false))
+            if ((this.Version < 0) || (PositionDataPresent == false))
             {
                 // Fixup the X position as I misscalibrate it somewhere
                 FindScratchStart();
@@ -936,7 +936,7 @@ namespace ScratchDataViewer
         /// </summary>
         public void FindScratchStart()
         {
-            double HalfXForce;
+            double XForceThreshold;
 
             int i;
             int count;
@@ -952,14 +952,14 @@ namespace ScratchDataViewer
                 // The first 75 samples are the baseline. The threshold is twice their largest
                 // absolute X load, and the scratch starts at the third sample above it within
                 // indices 75..499. This path needs at least 500 XLoad samples.
-                HalfXForce = 0;
+                XForceThreshold = 0;
                 for (i = 0; i < 75; i++)
-                    HalfXForce = Math.Max(Math.Abs(XLoad[i]), HalfXForce);
-                HalfXForce = HalfXForce * 2.0;
+                    XForceThreshold = Math.Max(Math.Abs(XLoad[i]), XForceThreshold);
+                XForceThreshold = XForceThreshold * 2.0;
                 count = 0;
                 for (i = 75; i < 500; i++)
                 {
-                    if (Math.Abs(XLoad[i]) > HalfXForce)
+                    if (Math.Abs(XLoad[i]) > XForceThreshold)
                         count++;
                     if (count > 2)
                     {
@@ -970,8 +970,8 @@ namespace ScratchDataViewer
             }
             else
             {
-                int ScratchStart;
-                double ScratchMiddle;
+                int QuarterIndex;
+                double QuarterLength;
 
                 // Lead-in converted from ms to mm. For example 200 ms at 5 mm/s gives 1 mm.
                 LeadInMm = (LeadIn / 1000.0 * Velocity);
@@ -1009,25 +1009,25 @@ namespace ScratchDataViewer
                 }
                 // The search finds the first sample past a quarter of the length, then backs up by
                 // a quarter of DataPoints to reach the start.
-                ScratchMiddle = Length / 4.0;
-                ScratchStart = 0;
+                QuarterLength = Length / 4.0;
+                QuarterIndex = 0;
                 for (int i2 = 0; i2 < sXPos.Count; i2++)
                 {
-                    if (sXPos[i2] >= ScratchMiddle)
+                    if (sXPos[i2] >= QuarterLength)
                     {
-                        ScratchStart = i2;
+                        QuarterIndex = i2;
                         break;
                     }
                 }
                 // Falls back to 0 when the window from that sample would run past the end of the
                 // data.
-                if ((ScratchStart + DataPoints * 0.75) > sXPos.Count)
+                if ((QuarterIndex + DataPoints * 0.75) > sXPos.Count)
                 {
                     this.ScratchStart = 0;
                 }
                 else
                 {
-                    this.ScratchStart = ScratchStart - DataPoints / 4;
+                    this.ScratchStart = QuarterIndex - DataPoints / 4;
                 }
             }
 
@@ -1040,7 +1040,7 @@ namespace ScratchDataViewer
         /// </summary>
         public int FilterData(String filter, int radius)
         {
-            double avg = 0, avg2=0, avg3=0, avg4=0, avg5=0, avg6=0;
+            double avgXLoad = 0, avgZLoad=0, avgXPos=0, avgZPos=0, avgContrast=0, avgPContrast=0;
             if (radius > 0)
             {
                 this.SmoothRadius = radius;
@@ -1067,14 +1067,10 @@ namespace ScratchDataViewer
                 // with the raw lists.
                 for (int i = 0; i < radius; i++)
                 {
-                    double tval = 0;
-                    double tval2 = 0;
-                    double tval3 = 0;
-                    double tval4 = 0;
-                    this.sXLoad.Add(tval);
-                    this.sZLoad.Add(tval2);
-                    this.sXPos.Add(tval3);
-                    this.sZPos.Add(tval4);
+                    this.sXLoad.Add(0);
+                    this.sZLoad.Add(0);
+                    this.sXPos.Add(0);
+                    this.sZPos.Add(0);
                     this.sSCoF.Add(0);
                     this.sContrast.Add(0);
                     this.sPContrast.Add(0);
@@ -1083,46 +1079,42 @@ namespace ScratchDataViewer
 
                 for (int i = radius; i < this.XLoad.Count - radius; i++)
                 {
-                    avg = 0;
-                    avg2 = 0;
-                    avg3 = 0;
-                    avg4 = 0;
-                    avg5 = 0;
-                    avg6 = 0;
+                    avgXLoad = 0;
+                    avgZLoad = 0;
+                    avgXPos = 0;
+                    avgZPos = 0;
+                    avgContrast = 0;
+                    avgPContrast = 0;
                     for (int Idx = -radius; Idx < radius + 1; Idx++)
                     {
                         // The weight peaks at radius+1 in the centre and falls to 1 at the window
                         // edges.
-                        int tmul = radius - Math.Abs(Idx) + 1;
-                        avg += (this.XLoad[i + Idx]) * tmul * tmul/ sum;
-                        avg2 += (this.ZLoad[i + Idx]) * tmul * tmul/ sum;
-                        avg3 += (this.XPos[i + Idx]) * tmul * tmul/ sum;
-                        avg4 += (this.ZPos[i + Idx]) * tmul * tmul/ sum;
+                        int weight = radius - Math.Abs(Idx) + 1;
+                        avgXLoad += (this.XLoad[i + Idx]) * weight * weight/ sum;
+                        avgZLoad += (this.ZLoad[i + Idx]) * weight * weight/ sum;
+                        avgXPos += (this.XPos[i + Idx]) * weight * weight/ sum;
+                        avgZPos += (this.ZPos[i + Idx]) * weight * weight/ sum;
                         if(this.Contrast.Count >= this.XLoad.Count)
-                            avg5 += (this.Contrast[i + Idx]) * tmul * tmul/ sum;
+                            avgContrast += (this.Contrast[i + Idx]) * weight * weight/ sum;
                         if (this.PContrast.Count >= this.XLoad.Count)
-                            avg6 += (this.PContrast[i + Idx]) * tmul * tmul/ sum;
+                            avgPContrast += (this.PContrast[i + Idx]) * weight * weight/ sum;
                     }
-                    this.sXLoad.Add(avg);
-                    this.sZLoad.Add(avg2);
-                    this.sXPos.Add(avg3);
-                    this.sZPos.Add(avg4);
+                    this.sXLoad.Add(avgXLoad);
+                    this.sZLoad.Add(avgZLoad);
+                    this.sXPos.Add(avgXPos);
+                    this.sZPos.Add(avgZPos);
                     // sSCoF is the ratio of the smoothed loads, not a smoothed ratio.
-                    this.sSCoF.Add(avg / avg2);
-                    this.sContrast.Add(avg5);
-                    this.sPContrast.Add(avg6);
+                    this.sSCoF.Add(avgXLoad / avgZLoad);
+                    this.sContrast.Add(avgContrast);
+                    this.sPContrast.Add(avgPContrast);
                 }
 
                 for (int i = 0; i < radius; i++)
                 {
-                    double tval = 0.0;
-                    double tval2 = 0.0;
-                    double tval3 = 0.0;
-                    double tval4 = 0.0;
-                    this.sXLoad.Add(tval);
-                    this.sZLoad.Add(tval2);
-                    this.sXPos.Add(tval3);
-                    this.sZPos.Add(tval4);
+                    this.sXLoad.Add(0);
+                    this.sZLoad.Add(0);
+                    this.sXPos.Add(0);
+                    this.sZPos.Add(0);
                     this.sSCoF.Add(0);
                     this.sContrast.Add(0);
                     this.sPContrast.Add(0);
@@ -1182,40 +1174,40 @@ namespace ScratchDataViewer
             if (ZPos.Count < 100)
                 return ZPos;
 
-            List<Double> ZDer = new List<Double>();
-            double d = 0;
+            List<Double> means = new List<Double>();
+            double mean = 0;
             int i = 0;
             while ((i < 10) && (i < ZPos.Count))
             {
                 i++;
-                d += ZPos[i] / 10;
+                mean += ZPos[i] / 10;
             }
            
             for (int j = 10; j < ZPos.Count(); j++)
             {
-                ZDer.Add(d);
-                d += (ZPos[j] - ZPos[j - 10])/10;
+                means.Add(mean);
+                mean += (ZPos[j] - ZPos[j - 10])/10;
             }
             // Do twice as sometimes you have a double ramp and that's just wrong.
-            List<Double> ZDer2 = new List<Double>();
-            for (int j = 10; j < ZDer.Count(); j++)
+            List<Double> changes = new List<Double>();
+            for (int j = 10; j < means.Count(); j++)
             {
-                ZDer2.Add(Math.Abs(ZDer[j] - ZDer[j - 10]));
+                changes.Add(Math.Abs(means[j] - means[j - 10]));
             }
 
-            return ZDer2;
+            return changes;
         }
 
         public List<Double> GenerateList (int count)
         {
-             List<Double> ZDer = new List<Double>();
+             List<Double> zeros = new List<Double>();
             int i = 0;
             while (i < count)
             {
                 i++;
-                ZDer.Add(0.0);
+                zeros.Add(0.0);
             }
-            return ZDer;
+            return zeros;
         }
 
         /// <summary>
@@ -1226,18 +1218,18 @@ namespace ScratchDataViewer
         {
             if (Math.Abs(shift) < 100)
                 return list;
-            List<Double> ZDer = new List<Double>();
-            List<Double> ZDer2;
+            List<Double> kept;
+            List<Double> shifted;
             if (shift < 0)
             {
-                ZDer = list.GetRange(-shift, list.Count() + shift);
-                ZDer.AddRange(GenerateList(-shift));
-                return ZDer;
+                kept = list.GetRange(-shift, list.Count() + shift);
+                kept.AddRange(GenerateList(-shift));
+                return kept;
             }
-            ZDer = list.GetRange(0, list.Count() - shift);
-            ZDer2 = GenerateList(shift);
-            ZDer2.AddRange(ZDer);
-            return ZDer2;
+            kept = list.GetRange(0, list.Count() - shift);
+            shifted = GenerateList(shift);
+            shifted.AddRange(kept);
+            return shifted;
         }
 
         /// <summary>
@@ -1249,46 +1241,44 @@ namespace ScratchDataViewer
         {
             if (Version > 10000 || ZPositionFixed)
                 return;
-            List<Double> ZD = ZDerivative();
+            List<Double> zDerivative = ZDerivative();
 
             int stableZPointsBeforeStart  = 0;
             int ZShutter = this.ScratchStart + this.DataPoints / 5;
-
-            ZShutter = this.ScratchStart + this.DataPoints / 5;
             // Scans backward from a fifth of DataPoints after the start toward a fifth before it.
             // The scan stops at a run of zero-derivative samples as long as DataPoints/40 or 25,
             // whichever comes first.
             for (; ZShutter > this.ScratchStart - this.DataPoints / 5 && ZShutter >= 0; ZShutter--)
             {
-                if (ZD[ZShutter] == 0)
+                if (zDerivative[ZShutter] == 0)
                     stableZPointsBeforeStart++;
                 else
                     stableZPointsBeforeStart = 0;
                 if ((stableZPointsBeforeStart >= DataPoints/40) || (stableZPointsBeforeStart >= 25))
                     break;
             }
-            // The +20 matches the 20 samples that ZDerivative drops, converting a ZD index back to
-            // a ZPos index.
+            // The +20 matches the 20 samples that ZDerivative drops, converting a zDerivative index
+            // back to a ZPos index.
             int firstStableZPoint = (ZShutter + stableZPointsBeforeStart + 20);
             int shift = this.ScratchStart - firstStableZPoint;
 
             this.ZPos = ShiftList(this.ZPos, shift);
-            double  tz = 0;
+            double zTare = 0;
             int zIdx = this.ScratchStart - 20;
             while (zIdx < this.ScratchStart && zIdx >= 0)
             {
                 zIdx++;
-                tz += this.ZPos[zIdx];
+                zTare += this.ZPos[zIdx];
             }
             // Always divides by 20, even when fewer samples were summed near index 0.
-            tz = tz / 20;
-            for (int i2 = 0; i2 < this.ZPos.Count(); i2++)
+            zTare = zTare / 20;
+            for (int i = 0; i < this.ZPos.Count(); i++)
             {
-                this.ZPos[i2] = this.ZPos[i2] - tz;
+                this.ZPos[i] = this.ZPos[i] - zTare;
             }
-            for (int i2 = 0; i2 < this.ZPos.Count(); i2++)
+            for (int i = 0; i < this.ZPos.Count(); i++)
             {
-                this.ZPos[i2] = -this.ZPos[i2];
+                this.ZPos[i] = -this.ZPos[i];
             }
             ZPositionFixed = true;
         }
@@ -1307,7 +1297,7 @@ namespace ScratchDataViewer
 
             // The smoothing radius is DataPoints/20, capped at 50. For example 2000 points give 50
             // and 400 points give 20.
-            int numPoints = (int) Math.Min(50,this.DataPoints /20) ;
+            int filterRadius = Math.Min(50, this.DataPoints / 20);
             int i;
             double time;
             // Short recordings and other test types are plotted whole, without smoothing or start
@@ -1349,18 +1339,18 @@ namespace ScratchDataViewer
             }
 
             // Smoothing runs before FindScratchStart because the start search reads sXPos.
-            int j = FilterData("Mean", numPoints);
+            int margin = FilterData("Mean", filterRadius);
             FindScratchStart();
             if (this.ZPos != null && this.ZPos.Count>0)
             {
                 FixZPosition();
             }
-            // j is a margin of 10% of DataPoints plotted before the scratch start. k skips indices
-            // that would fall below 0.
+            // margin is 10% of DataPoints plotted before the scratch start. first skips indices that
+            // would fall below 0.
             DataOffset = FilterScratchStart;
-            int k = 0;
-            if (0 > this.ScratchStart - j)
-                k = -(this.ScratchStart - j);
+            int first = 0;
+            if (0 > this.ScratchStart - margin)
+                first = -(this.ScratchStart - margin);
 
             this.gXLoad.Clear();
             this.gZLoad.Clear();
@@ -1372,14 +1362,14 @@ namespace ScratchDataViewer
             this.gPContrast.Clear();
 
             // The plot runs to 120% of DataPoints past the start of the margin, and its X axis is
-            // mm from the scratch start. For example j = 200 at 200 points/mm starts the axis at
-            // -1 mm.
-            for (int n = k; n < this.DataPoints * 1.2; n++)
+            // mm from the scratch start. For example a margin of 200 at 200 points/mm starts the
+            // axis at -1 mm.
+            for (int n = first; n < this.DataPoints * 1.2; n++)
             {
-                int idx = this.ScratchStart + n - j;
+                int idx = this.ScratchStart + n - margin;
                 if ((0 > idx) || (this.XLoad.Count <= idx))
                     break;
-                time = (n - j) / this.PointsPerMM;
+                time = (n - margin) / this.PointsPerMM;
                 if (this.XLoad.Count > idx)
                     this.gXLoad.Add(time, this.XLoad[idx]);
                 if (this.ZLoad.Count > idx)
