@@ -23,9 +23,9 @@ namespace VSA
                 {
                     // Unlike JiangAnalyzer there is no grayscale fallback, so the color profile's
                     // correction matrix is passed in even when null.
-                    Bitmap src = AdjustedPicture(_subject.preProcessedScratchRegion, _project.ColorProf.ColorCorrectionMatrix);
-                    double[] base_image = CalculateBackgroundMap(src);
-                    _subject.processedImage = Threshold(src, base_image);
+                    Bitmap gray = AdjustedPicture(_subject.preProcessedScratchRegion, _project.ColorProf.ColorCorrectionMatrix);
+                    double[] backgroundMap = CalculateBackgroundMap(gray);
+                    _subject.processedImage = Threshold(gray, backgroundMap);
                     _subject.ScratchLength = ConvertPixelsToMm(WalkScratch(ref _subject.processedImage));
 
                     if (null != _subject.scratchData.data) //Ignore Null Data Sets.

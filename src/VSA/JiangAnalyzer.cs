@@ -29,11 +29,11 @@ namespace VSA
                     Console.WriteLine("GrayscalePicture");
                     // Uses the color correction matrix when the profile has one, otherwise a plain
                     // grayscale copy.
-                    Bitmap src = _project.ColorProf.ColorCorrectionMatrix != null ? AdjustedPicture(_subject.preProcessedScratchRegion, _project.ColorProf.ColorCorrectionMatrix): GrayscalePicture(_subject.preProcessedScratchRegion);
+                    Bitmap gray = _project.ColorProf.ColorCorrectionMatrix != null ? AdjustedPicture(_subject.preProcessedScratchRegion, _project.ColorProf.ColorCorrectionMatrix): GrayscalePicture(_subject.preProcessedScratchRegion);
                     Console.WriteLine("CalculateBackgroundMap");
-                    double[] base_image = CalculateBackgroundMap(src);
+                    double[] backgroundMap = CalculateBackgroundMap(gray);
                     Console.WriteLine("Threshold");
-                    _subject.processedImage = Threshold(src, base_image);
+                    _subject.processedImage = Threshold(gray, backgroundMap);
                     Console.WriteLine("ConvertPixelsToMm");
                     _subject.ScratchLength = ConvertPixelsToMm(WalkScratch(ref _subject.processedImage));
 

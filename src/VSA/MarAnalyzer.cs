@@ -24,29 +24,29 @@ namespace VSA
             // Crop adds 8 mm along the mark and 4 mm across it; e.g. a 20 mm mark with a 1 mm tip
             // gives a 28 mm by 5 mm area.
             Rectangle workingArea = new();
-            double gutter = 8.0;
-            workingArea.Height = ConvertMmToPixels(_subject.scratchData.lengthmm + gutter);
-            double gutter2 = 4.0;
-            workingArea.Width = ConvertMmToPixels(_subject.scratchData.tipWidth + gutter2);
+            double lengthGutter = 8.0;
+            workingArea.Height = ConvertMmToPixels(_subject.scratchData.lengthmm + lengthGutter);
+            double widthGutter = 4.0;
+            workingArea.Width = ConvertMmToPixels(_subject.scratchData.tipWidth + widthGutter);
 
-            Point point1 = FindScratchCenter();
+            Point scratchCenter = FindScratchCenter();
 
             double dX = _subject.scratchData.startPoint.X - _subject.scratchData.endPoint.X;
             double dY = _subject.scratchData.startPoint.Y - _subject.scratchData.endPoint.Y;
-            var t = Math.Atan2(dY, dX);
-            var t1 = Math.Atan2(-1, 0);
+            var markAngle = Math.Atan2(dY, dX);
+            var upAngle = Math.Atan2(-1, 0);
             // Angle between the start-to-end vector and straight up (atan2(-1,0) = -90 degrees),
             // negated so the rotation makes the mark vertical in the rotated image.
-            var diff = -(t - t1) * 57.2957795; //convert from rad to deg
+            var angle = -(markAngle - upAngle) * 57.2957795; //convert from rad to deg
 
             // The rotation centres the mark, so every crop below is measured from the middle of
             // the rotated bitmap; the crop is centred on it, so the path starts 2 mm in.
-            Bitmap rotated = MarkAnalyzer.RotateCenter(_subject.scanImage, (float)diff, point1);
-            Rectangle SubImage = new();
-            SubImage.X = rotated.Width / 2 - ConvertMmToPixels((_subject.scratchData.tipWidth + gutter2) / 2.0)-2;
-            SubImage.Y = rotated.Height / 2 - ConvertMmToPixels((_subject.scratchData.lengthmm + gutter) / 2.0);
-            SubImage.Width = ConvertMmToPixels(_subject.scratchData.tipWidth + gutter2);
-            SubImage.Height = ConvertMmToPixels(_subject.scratchData.lengthmm + gutter);
+            Bitmap rotated = MarkAnalyzer.RotateCenter(_subject.scanImage, (float)angle, scratchCenter);
+            Rectangle bounds = new();
+            bounds.X = rotated.Width / 2 - ConvertMmToPixels((_subject.scratchData.tipWidth + widthGutter) / 2.0)-2;
+            bounds.Y = rotated.Height / 2 - ConvertMmToPixels((_subject.scratchData.lengthmm + lengthGutter) / 2.0);
+            bounds.Width = ConvertMmToPixels(_subject.scratchData.tipWidth + widthGutter);
+            bounds.Height = ConvertMmToPixels(_subject.scratchData.lengthmm + lengthGutter);
             // Forces collection before cloning, since Clone can fail for lack of memory on large
             // scans.
             System.GC.Collect();
@@ -56,14 +56,14 @@ namespace VSA
             {
                 // Clone throws when the rectangle leaves the rotated image; the caller then gets
                 // null and must check for it.
-                cloned = rotated.Clone(SubImage, rotated.PixelFormat);
+                cloned = rotated.Clone(bounds, rotated.PixelFormat);
             }
             catch
             {
-                MessageBox.Show("The target scratch cannot be cropped because part of it's analysis area lies outside of the image.  Scratch " + _subject.scratchName + " " + _subject.StartAnalysisAt.ToString() + " " + SubImage.ToString());
+                MessageBox.Show("The target scratch cannot be cropped because part of it's analysis area lies outside of the image.  Scratch " + _subject.scratchName + " " + _subject.StartAnalysisAt.ToString() + " " + bounds.ToString());
             }
             rotated.Dispose();
-            Console.WriteLine(SubImage.ToString());
+            Console.WriteLine(bounds.ToString());
             return cloned;
 
         }
@@ -71,24 +71,24 @@ namespace VSA
         //Transverse version
         protected Bitmap CreateMarSubImage()
         {
-            Point point1 = FindScratchCenter();
+            Point scratchCenter = FindScratchCenter();
 
             double dX = _subject.scratchData.startPoint.X - _subject.scratchData.endPoint.X;
             double dY = _subject.scratchData.startPoint.Y - _subject.scratchData.endPoint.Y;
-            var t = Math.Atan2(dY, dX);
-            var t1 = Math.Atan2(-1, 0);
-            var diff = -(t - t1) * 57.2957795; //convert from rad to deg
+            var markAngle = Math.Atan2(dY, dX);
+            var upAngle = Math.Atan2(-1, 0);
+            var angle = -(markAngle - upAngle) * 57.2957795; //convert from rad to deg
 
-            Bitmap rotated = MarkAnalyzer.RotateCenter(_subject.scanImage, (float)diff, point1);
-            Rectangle SubImage = new();
+            Bitmap rotated = MarkAnalyzer.RotateCenter(_subject.scanImage, (float)angle, scratchCenter);
+            Rectangle bounds = new();
             // Area is twice the tip width wide, with the path in the middle half: background sits
             // half a tip width either side of it.
-            SubImage.X = rotated.Width / 2 - ConvertMmToPixels(_subject.scratchData.tipWidth);
+            bounds.X = rotated.Width / 2 - ConvertMmToPixels(_subject.scratchData.tipWidth);
             // Height is length plus one tip width, so half a tip width of margin sits above and
             // below the path.
-            SubImage.Y = rotated.Height / 2 - ConvertMmToPixels((_subject.scratchData.lengthmm+_subject.scratchData.tipWidth) / 2.0);
-            SubImage.Width = ConvertMmToPixels(_subject.scratchData.tipWidth * (2.0));
-            SubImage.Height = ConvertMmToPixels(_subject.scratchData.lengthmm+_subject.scratchData.tipWidth);
+            bounds.Y = rotated.Height / 2 - ConvertMmToPixels((_subject.scratchData.lengthmm+_subject.scratchData.tipWidth) / 2.0);
+            bounds.Width = ConvertMmToPixels(_subject.scratchData.tipWidth * 2.0);
+            bounds.Height = ConvertMmToPixels(_subject.scratchData.lengthmm+_subject.scratchData.tipWidth);
             // These project sizes must match the crop rectangle above so later mm-to-pixel mapping
             // of the sub image agrees.
             _project.srcImageAxialLengthtMm = (float)(_subject.scratchData.lengthmm + _subject.scratchData.tipWidth);
@@ -99,14 +99,14 @@ namespace VSA
             Bitmap cloned = null;
             try
             {
-                cloned = rotated.Clone(SubImage, rotated.PixelFormat);
+                cloned = rotated.Clone(bounds, rotated.PixelFormat);
             }
             catch
             {
-                MessageBox.Show("The target scratch cannot be cropped because part of it's analysis area lies outside of the image.  Scratch " + _subject.scratchName + " " + _subject.StartAnalysisAt.ToString() + " " + SubImage.ToString());
+                MessageBox.Show("The target scratch cannot be cropped because part of it's analysis area lies outside of the image.  Scratch " + _subject.scratchName + " " + _subject.StartAnalysisAt.ToString() + " " + bounds.ToString());
             }
             rotated.Dispose();
-            Console.WriteLine(SubImage.ToString());
+            Console.WriteLine(bounds.ToString());
             return cloned;
 
         }
@@ -118,10 +118,10 @@ namespace VSA
             double hyp = Math.Sqrt(dX * dX + dY * dY);
             // Scales the start-to-end vector to the mark length in pixels; the returned point is
             // half that way from the start.
-            double tip2edge = (double)ConvertMmToPixels(_subject.scratchData.lengthmm) / hyp;
-            double dX_new = tip2edge * dX;
-            double dY_new = tip2edge * dY;
-            return new Point((int)(_subject.scratchData.startPoint.X - dX_new / (2.0)), (int)(_subject.scratchData.startPoint.Y - dY_new / 2.0));
+            double scale = ConvertMmToPixels(_subject.scratchData.lengthmm) / hyp;
+            double xOffset = scale * dX;
+            double yOffset = scale * dY;
+            return new Point((int)(_subject.scratchData.startPoint.X - xOffset / 2.0), (int)(_subject.scratchData.startPoint.Y - yOffset / 2.0));
         }
 
         /// <summary>
@@ -160,7 +160,7 @@ namespace VSA
                     using (Pen pen = new Pen(Color.Aquamarine))
                         graphics.DrawLine(pen, new Point(0, y + leftStartCount), new Point(leveled.Width, y + leftStartCount));
 
-                    return (int)(y - ConvertMmToPixels(_subject.scratchData.tipWidth * 2.0)) + leftStartCount;
+                    return y - ConvertMmToPixels(_subject.scratchData.tipWidth * 2.0) + leftStartCount;
                 }
 
                 Color leftPix = leveled.GetPixel(0, y);
@@ -194,28 +194,28 @@ namespace VSA
         /// </summary>
         protected double[] CalculateMarBackgroundMap(Bitmap brightness)
         {
-            int sweetSpot = ConvertMmToPixels(_subject.scratchData.tipWidth / 2.0);
+            int pathStart = ConvertMmToPixels(_subject.scratchData.tipWidth / 2.0);
             int scanWidth = ConvertMmToPixels(_subject.scratchData.tipWidth);
             int length = ConvertMmToPixels(_subject.scratchData.lengthmm);
 
             double[] backgroundMap = new double[length];
             // Rows start half a tip width down, matching the top margin left by CreateMarSubImage;
             // index 0 is that first path row.
-            for(int i= sweetSpot; i < sweetSpot+ length; i++)
+            for(int i= pathStart; i < pathStart+ length; i++)
             {
-                Rectangle waterC = new Rectangle(0, i - scanWidth / 2, scanWidth / 2-6, scanWidth + 1);
-                Rectangle waterD = new Rectangle((int)(scanWidth * 1.5) + 6, i - scanWidth / 2, scanWidth/2-6, scanWidth + 1);
+                Rectangle leftRegion = new Rectangle(0, i - scanWidth / 2, scanWidth / 2-6, scanWidth + 1);
+                Rectangle rightRegion = new Rectangle((int)(scanWidth * 1.5) + 6, i - scanWidth / 2, scanWidth/2-6, scanWidth + 1);
 
-                Console.WriteLine(waterC.ToString());
-                Console.WriteLine(waterD.ToString());
+                Console.WriteLine(leftRegion.ToString());
+                Console.WriteLine(rightRegion.ToString());
                 double lastGamma = _subject.Gamma;
                 // Gamma is forced to 1 while averaging so the map stays in the raw brightness
                 // scale MarThreshold compares against, then restored.
                 _subject.Gamma = 1.0;
-                double leftAverage = AverageRegionColor(waterC, brightness, 0);
-                double rightAverage = AverageRegionColor(waterD, brightness, 0);
+                double leftAverage = AverageRegionColor(leftRegion, brightness, 0);
+                double rightAverage = AverageRegionColor(rightRegion, brightness, 0);
                 _subject.Gamma = lastGamma;
-                backgroundMap[Math.Abs(i - sweetSpot)] = (leftAverage + rightAverage) / 2.0;
+                backgroundMap[Math.Abs(i - pathStart)] = (leftAverage + rightAverage) / 2.0;
             }
             return backgroundMap;
         }
@@ -228,7 +228,7 @@ namespace VSA
         protected Bitmap MarStatistics(Bitmap brightness, int windowWidth)
         {
             int btmY = 0;
-            int sweetSpot = ConvertMmToPixels(4.0);
+            int pathStart = ConvertMmToPixels(4.0);
             int length = ConvertMmToPixels(_subject.scratchData.lengthmm);
             Bitmap processed = new(brightness);
 
@@ -244,7 +244,7 @@ namespace VSA
                 dataRows.Add(new double[ConvertMmToPixels(2.5 + _subject.scratchData.tipWidth - 1.0) - ConvertMmToPixels(2.5) - 2]);
             }
 
-            BitmapData dataA = processed.LockBits(new Rectangle(0, 0, processed.Width, processed.Height),
+            BitmapData bitmapData = processed.LockBits(new Rectangle(0, 0, processed.Width, processed.Height),
                                                   ImageLockMode.ReadWrite,
                                                   PixelFormat.Format24bppRgb);
 
@@ -252,22 +252,22 @@ namespace VSA
             int usedRows = 0;
 
             // Figure out where the scratch ends
-            int scratchEnd = ConvertMmToPixels(_subject.scratchData.lengthmm) + sweetSpot;
+            int scratchEnd = ConvertMmToPixels(_subject.scratchData.lengthmm) + pathStart;
 
             List<double> descendingData;
 
             // Prefill the list
-            for (int y = sweetSpot; y < (sweetSpot + windowWidth); ++y)
+            for (int y = pathStart; y < (pathStart + windowWidth); ++y)
             {
                 unsafe
                 {
-                    byte* curRow = (byte*)dataA.Scan0 + (y * dataA.Stride);
+                    byte* curRow = (byte*)bitmapData.Scan0 + (y * bitmapData.Stride);
 
                     // Stay between the lines with a fixed 2 pixel margin on either side.
-                    for (int x = ConvertMmToPixels((double)2.5) + 1; x < (ConvertMmToPixels((double)(2.5 + _subject.scratchData.tipWidth - 1.0)) - 1); x++)
+                    for (int x = ConvertMmToPixels(2.5) + 1; x < (ConvertMmToPixels(2.5 + _subject.scratchData.tipWidth - 1.0) - 1); x++)
                     {
                         // B is 0, G is 1, R is 2
-                        dataRows[usedRows][x - ConvertMmToPixels((double)2.5) - 1] = curRow[x * 3];
+                        dataRows[usedRows][x - ConvertMmToPixels(2.5) - 1] = curRow[x * 3];
                     }
                 }
                 ++usedRows;
@@ -293,17 +293,17 @@ namespace VSA
 
             bool contrast = false;
 
-            for (int y = sweetSpot + windowWidth; y < scratchEnd; ++y)
+            for (int y = pathStart + windowWidth; y < scratchEnd; ++y)
             {
                 unsafe
                 {
-                    byte* curRow = (byte*)dataA.Scan0 + (y * dataA.Stride);
+                    byte* curRow = (byte*)bitmapData.Scan0 + (y * bitmapData.Stride);
 
                     // Stay between the lines with a fixed 2 pixel margin on either side.
-                    for (int x = ConvertMmToPixels((double)2.5) + 1; x < (ConvertMmToPixels((double)(2.5 + _subject.scratchData.tipWidth - 1.0)) - 1); x++)
+                    for (int x = ConvertMmToPixels(2.5) + 1; x < (ConvertMmToPixels(2.5 + _subject.scratchData.tipWidth - 1.0) - 1); x++)
                     {
                         // B is 0, G is 1, R is 2
-                        dataRows[usedRows][x - ConvertMmToPixels((double)2.5) - 1] = curRow[x * 3];
+                        dataRows[usedRows][x - ConvertMmToPixels(2.5) - 1] = curRow[x * 3];
                     }
                 }
 
@@ -326,18 +326,18 @@ namespace VSA
                 double diff = 0.0;
 
                 // Do Mean and std dev check
-                for (int x = ConvertMmToPixels((double)2.5) + 1; x < (ConvertMmToPixels((double)(2.5 + _subject.scratchData.tipWidth - 1.0)) - 1); x++)
+                for (int x = ConvertMmToPixels(2.5) + 1; x < (ConvertMmToPixels(2.5 + _subject.scratchData.tipWidth - 1.0) - 1); x++)
                 {
                     // Relative change, e.g. baseline 100 and window mean 115 gives 0.15; a zero
                     // baseline divides by zero.
                     diff = Math.Abs((dr.Mean - meanAccumulator) / meanAccumulator);
                     if (diff >= tolerance && !contrast)
                     {
-                        _subject.ScratchLength = _subject.scratchData.lengthmm - ConvertPixelsToMm(y - sweetSpot);
+                        _subject.ScratchLength = _subject.scratchData.lengthmm - ConvertPixelsToMm(y - pathStart);
                         btmY = y;
                         unsafe
                         {
-                            byte* curRow = (byte*)dataA.Scan0 + (y * dataA.Stride);
+                            byte* curRow = (byte*)bitmapData.Scan0 + (y * bitmapData.Stride);
                             curRow[x * 3] = 0;
                             curRow[x * 3 + 1] = 0;
                             curRow[x * 3 + 2] = 255;
@@ -347,7 +347,7 @@ namespace VSA
                     {
                         unsafe
                         {
-                            byte* curRow = (byte*)dataA.Scan0 + (y * dataA.Stride);
+                            byte* curRow = (byte*)bitmapData.Scan0 + (y * bitmapData.Stride);
                             if (dr.Mean > meanAccumulator)
                             {
                                 curRow[x * 3] = (byte)dr.Mean;
@@ -372,7 +372,7 @@ namespace VSA
                 }
             }
             _subject.scratchData.data?.FindScratchStart();
-            processed.UnlockBits(dataA);
+            processed.UnlockBits(bitmapData);
             using (Graphics graphics = Graphics.FromImage(processed))
             using (Pen pen = new(Color.FromArgb(0, 255, 0))) // NB: greyscale images become colored outlines due to antialiasing
                 graphics.DrawLine(pen, new Point(ConvertMmToPixels(3.0) + 1, btmY), new Point(ConvertMmToPixels(13.0) - 1, btmY));
@@ -387,8 +387,8 @@ namespace VSA
         /// </summary>
         protected Bitmap MarStatisticsImproved(Bitmap brightness, double marInset, double marToBackgroundDist, double backgroundWidth, out Dictionary<string, double[]> output)
         {
-            int startPixel = ConvertMmToPixels((double)4.0);
-            int marLeft = ConvertMmToPixels((double)2.0);
+            int startPixel = ConvertMmToPixels(4.0);
+            int marLeft = ConvertMmToPixels(2.0);
             int scratchHeight = ConvertMmToPixels(_subject.scratchData.lengthmm);
             int marWidth = ConvertMmToPixels(_subject.scratchData.tipWidth);
             int bkgdWidth = ConvertMmToPixels(backgroundWidth);
@@ -400,13 +400,13 @@ namespace VSA
             if(marLeft - marToBkgdD - bkgdWidth < 0)
             {
                 MessageBox.Show("MarToBackgroundDist plus BackgroundWidth cannot exceed 2 mm currently");
-                output = new Dictionary<string, double[]>(); ;
+                output = new Dictionary<string, double[]>();
                 return brightness;
             }
 
             Bitmap processed = new(brightness);
-            List<List<double>> leftBkg = new List<List<double>>();
-            List<List<double>> rightBkg = new List<List<double>>();
+            List<List<double>> backgroundRows = new List<List<double>>();
+            List<List<double>> marPathRows = new List<List<double>>();
             double[] linearBkgd = new double[scratchHeight];
             double accBkd = 0;
             int totalBkgd = 0;
@@ -414,7 +414,7 @@ namespace VSA
             double accMar = 0;
             int totalMar = 0;
 
-            BitmapData dataA = processed.LockBits(new Rectangle(0, 0, processed.Width, processed.Height),
+            BitmapData bitmapData = processed.LockBits(new Rectangle(0, 0, processed.Width, processed.Height),
                                                   ImageLockMode.ReadWrite,
                                                   PixelFormat.Format24bppRgb);
             int currSliceIndex = 0;
@@ -423,10 +423,10 @@ namespace VSA
             {
                 unsafe
                 {
-                    byte* curRow = (byte*)dataA.Scan0 + (y * dataA.Stride);
+                    byte* curRow = (byte*)bitmapData.Scan0 + (y * bitmapData.Stride);
 
-                    List<double> currRow = new List<double>();
-                    List<double> currMarRow = new List<double>();
+                    List<double> backgroundRow = new List<double>();
+                    List<double> marRow = new List<double>();
 
                     for (int x = 0; x < processed.Width; ++x)
                     {
@@ -437,7 +437,7 @@ namespace VSA
                             {
                                 // Values are converted from sRGB to linear light so background and
                                 // path brightness are compared on a linear scale.
-                                currRow.Add(ColorFunctions.SrgbGammaDecompression(curRow[x * 3]));
+                                backgroundRow.Add(ColorFunctions.SrgbGammaDecompression(curRow[x * 3]));
                                 accBkd += ColorFunctions.SrgbGammaDecompression(curRow[x * 3]);
                                 totalBkgd++;
                                 // Green marks background pixels and red marks path pixels in the
@@ -447,7 +447,7 @@ namespace VSA
 
                             if (x > marLeft + marWidth + marToBkgdD && x <= (marLeft + marWidth + marToBkgdD + bkgdWidth)) //Right Side background
                             {
-                                currRow.Add(ColorFunctions.SrgbGammaDecompression(curRow[x * 3]));
+                                backgroundRow.Add(ColorFunctions.SrgbGammaDecompression(curRow[x * 3]));
                                 accBkd += ColorFunctions.SrgbGammaDecompression(curRow[x * 3]);
                                 totalBkgd++;
                                 curRow[x * 3 + 1] = 255;
@@ -455,7 +455,7 @@ namespace VSA
 
                             if (x >= marLeft + marInsetPx && x <= (marLeft + marWidth - marInsetPx))
                             {
-                                currMarRow.Add(ColorFunctions.SrgbGammaDecompression(curRow[x * 3]));
+                                marRow.Add(ColorFunctions.SrgbGammaDecompression(curRow[x * 3]));
                                 accMar += ColorFunctions.SrgbGammaDecompression(curRow[x * 3]);
                                 totalMar++;
                                 curRow[x * 3 + 2] = 255;
@@ -464,28 +464,28 @@ namespace VSA
                     }
                     if (y >= startPixel && y < (startPixel + scratchHeight))
                     {
-                        currRow.Sort();
-                        currMarRow.Sort();
+                        backgroundRow.Sort();
+                        marRow.Sort();
 
                         // Median of each row, taken after sorting; an empty band would make this
                         // index fail.
-                        linearBkgd[currSliceIndex] = currRow[currRow.Count / 2];
-                        marLinear[currSliceIndex] = currMarRow[currMarRow.Count / 2];
+                        linearBkgd[currSliceIndex] = backgroundRow[backgroundRow.Count / 2];
+                        marLinear[currSliceIndex] = marRow[marRow.Count / 2];
                         // Reset for next loop
                         accBkd = 0.0;
                         accMar = 0.0;
                         totalBkgd = 0;
                         totalMar = 0;
                         currSliceIndex++;
-                        leftBkg.Add(currRow);
-                        rightBkg.Add(currMarRow);
+                        backgroundRows.Add(backgroundRow);
+                        marPathRows.Add(marRow);
                     }
                 }
             }
 
             // Its per-row results are not kept here; the two row lists are passed as background
             // and path in that order.
-            ProcessRawDatas(leftBkg, rightBkg);
+            ProcessRawDatas(backgroundRows, marPathRows);
             _subject.ScratchLength = 50;
             _subject.scratchData.data?.FindScratchStart();
             output = new Dictionary<string, double[]>() {
@@ -493,7 +493,7 @@ namespace VSA
                 { "Mar Path Linear Brightness", marLinear },
             };
 
-            processed.UnlockBits(dataA);
+            processed.UnlockBits(bitmapData);
 
             return processed;
         }
@@ -528,7 +528,7 @@ namespace VSA
                 double marPathRawDataAvgVal = marPathRawDatas[i].Average();
                 double bkgdAvgVal = bkgdRawDataForIteration.Average();
                 double stdDev = Math.Sqrt(bkgdRawDataForIteration.Select(val => (val - bkgdAvgVal) * (val - bkgdAvgVal)).Sum() / (bkgdRawDataForIteration.Count - 1));
-                double thresholdVal = new double();
+                double thresholdVal;
                 if (marPathRawDataAvgVal > (bkgdAvgVal + stdDev))
                 {
                     // E.g. path 0.60 against band edge 0.50 gives +20; darker paths give a
@@ -564,7 +564,7 @@ namespace VSA
         /// </summary>
         protected Bitmap MarThreshold(Bitmap brightness, double[] backgroundMap)
         {
-            int sweetSpot = ConvertMmToPixels(_subject.scratchData.tipWidth / 2.0);
+            int pathStart = ConvertMmToPixels(_subject.scratchData.tipWidth / 2.0);
             int length = ConvertMmToPixels(_subject.scratchData.lengthmm);
             Bitmap processed = new(brightness);
 
@@ -575,7 +575,7 @@ namespace VSA
 
             byte foundContrastPixels = 0;
 
-            BitmapData dataA = processed.LockBits(new Rectangle(0, 0, processed.Width, processed.Height),
+            BitmapData bitmapData = processed.LockBits(new Rectangle(0, 0, processed.Width, processed.Height),
                                                   ImageLockMode.ReadWrite,
                                                   PixelFormat.Format24bppRgb);
 
@@ -583,7 +583,7 @@ namespace VSA
             int totalPixels = 0;
             double sum = 0;
 
-            byte[] rowMarker = new byte[dataA.Height];
+            byte[] rowMarker = new byte[bitmapData.Height];
             for (int i = 0; i < rowMarker.Length; i++)
             {
                 rowMarker[i] = 0;
@@ -592,40 +592,40 @@ namespace VSA
             Console.WriteLine((ConvertMmToPixels(_subject.scratchData.tipWidth / 2.0) + 1).ToString() + " to " + (ConvertMmToPixels(_subject.scratchData.tipWidth * 1.5) - 1).ToString());
             TotalMarCountPixels = ConvertMmToPixels(_subject.scratchData.tipWidth-1) * ConvertMmToPixels(_subject.scratchData.lengthmm);
 
-            for (int y = sweetSpot; y < ConvertMmToPixels(_subject.scratchData.lengthmm) + sweetSpot; ++y)
+            for (int y = pathStart; y < ConvertMmToPixels(_subject.scratchData.lengthmm) + pathStart; ++y)
             {
                 unsafe
                 {
-                    byte* curRow = (byte*)dataA.Scan0 + (y * dataA.Stride);
-                    curRow[0] = (byte)0;
-                    curRow[1] = (byte)0;
-                    curRow[2] = (byte)0;
+                    byte* curRow = (byte*)bitmapData.Scan0 + (y * bitmapData.Stride);
+                    curRow[0] = 0;
+                    curRow[1] = 0;
+                    curRow[2] = 0;
 
                     double markedSum = 0;
                     // Using mm scale instead of just length scale allows for future
                     // progression towards circular Mar investigation
-                    double[] niceRow = new double[(int)((double)(ConvertMmToPixels(_subject.scratchData.tipWidth) * 1.5) - sweetSpot) + 1];
+                    double[] rowContrasts = new double[(int)(ConvertMmToPixels(_subject.scratchData.tipWidth) * 1.5 - pathStart) + 1];
                     int contrastCheckCount = 0;
 
                     for (int x = ConvertMmToPixels(_subject.scratchData.tipWidth / 2.0) + 1; x < ConvertMmToPixels(_subject.scratchData.tipWidth * 1.5) - 1; x++)
                     {
-                        double ourContrast = _subject.scratchData.contrast * 100;
+                        double contrastLevel = _subject.scratchData.contrast * 100;
                         // Contrast fraction becomes a level on the 0-255 scale: 0.10 gives 10
                         // times 2.56 = 25.6.
-                        ourContrast *= 2.56;
+                        contrastLevel *= 2.56;
 
                         double localContrast;
 
                         switch (ContrastTest)
                         {
                             case ContrastTest.ContrastHigh:
-                                localContrast = Math.Max(0.0, (double)curRow[x * 3] - backgroundMap[y - sweetSpot]);
+                                localContrast = Math.Max(0.0, curRow[x * 3] - backgroundMap[y - pathStart]);
                                 break;
                             case ContrastTest.ContrastLow:
-                                localContrast = Math.Max(0.0, backgroundMap[y - sweetSpot] - (double)curRow[x * 3]);
+                                localContrast = Math.Max(0.0, backgroundMap[y - pathStart] - curRow[x * 3]);
                                 break;
                             default:
-                                localContrast = Math.Abs((double)curRow[x * 3] - backgroundMap[y - sweetSpot]);
+                                localContrast = Math.Abs(curRow[x * 3] - backgroundMap[y - pathStart]);
                                 break;
                         }
 
@@ -634,29 +634,29 @@ namespace VSA
                         markedSum += localContrast;
                         contrastCheckCount++;
 
-                        niceRow[x - sweetSpot - 1] = localContrast;
+                        rowContrasts[x - pathStart - 1] = localContrast;
 
                         bool ok = false;
 
                         switch (ContrastMethod)
                         {
                             case ContrastMethod.Simple:
-                                if (ourContrast < localContrast)
+                                if (contrastLevel < localContrast)
                                     ok = true;
                                 break;
                             case ContrastMethod.Weber:
                                 // Weber test divides by the background; a zero background gives
                                 // infinity or NaN for this row.
-                                if ((localContrast / backgroundMap[y - sweetSpot]) > (ourContrast / 256.0))
+                                if ((localContrast / backgroundMap[y - pathStart]) > (contrastLevel / 256.0))
                                     ok = true;
                                 break;
                         }
 
                         if (ok)
                         {
-                            curRow[x * 3] = (byte)0;
-                            curRow[x * 3 + 1] = (byte)0;
-                            curRow[x * 3 + 2] = (byte)255;
+                            curRow[x * 3] = 0;
+                            curRow[x * 3 + 1] = 0;
+                            curRow[x * 3 + 2] = 255;
                             // Byte counter wraps past 255 hits in one row.
                             foundContrastPixels++;
                             ContrastMarCountPixels++;
@@ -669,20 +669,20 @@ namespace VSA
                     double stdSum = 0.0;
 
                     // Spread of the row's raw contrasts about their mean, which ContrastCurve holds
-                    // divided by 100; niceRow's unfilled tail is left out.
+                    // divided by 100; the unfilled tail of rowContrasts is left out.
                     for(int i=0; i < contrastCheckCount; i++)
                     {
-                        stdSum += (niceRow[i] - ContrastCurve[y] * 100) * (niceRow[i] - ContrastCurve[y] * 100);
+                        stdSum += (rowContrasts[i] - ContrastCurve[y] * 100) * (rowContrasts[i] - ContrastCurve[y] * 100);
                     }
 
                     ContrastStdDev[y] = Math.Sqrt(stdSum / (contrastCheckCount - 1));
 
                     if (foundContrastPixels > 0)
                     {
-                        curRow[1] = (byte)255;
+                        curRow[1] = 255;
                         // A row with n hits marks itself and the next n-1 rows; WalkMar reads
                         // these marks.
-                        for (int i = y; i < y + foundContrastPixels && i < dataA.Height; i++)
+                        for (int i = y; i < y + foundContrastPixels && i < bitmapData.Height; i++)
                         {
                             rowMarker[i] = 1; // This is intentionally set per row instead of per analysis
                         }
@@ -693,28 +693,28 @@ namespace VSA
                     {
                         // Bytes 3 and 5 are the blue and red of pixel 1, so pixel 1 becomes
                         // magenta with blue at 255 for WalkMar.
-                        curRow[3] = (byte)255;
-                        curRow[5] = (byte)255;
+                        curRow[3] = 255;
+                        curRow[5] = 255;
                     }
 
                     foundContrastPixels = 0;
                 }
 
 
-                if (y == sweetSpot || y == sweetSpot + length)
+                if (y == pathStart || y == pathStart + length)
                 {
-                    for (int x = 0; x < dataA.Width; x++)
+                    for (int x = 0; x < bitmapData.Width; x++)
                     {
                         unsafe
                         {
-                            byte* curRow = (byte*)dataA.Scan0 + (y * dataA.Stride);
-                            curRow[x * 3 + 1] = (byte)255;
+                            byte* curRow = (byte*)bitmapData.Scan0 + (y * bitmapData.Stride);
+                            curRow[x * 3 + 1] = 255;
                         }
                     }
                 }
             }
 
-            processed.UnlockBits(dataA);
+            processed.UnlockBits(bitmapData);
 
             // A scratch with no data set at all is left without one, as the analyzers leave its
             // load alone.
@@ -750,8 +750,7 @@ namespace VSA
             _subject.scratchData.volumeUnderContrastSurface = 0;
             for (int i = 0; i < _subject.scratchData.data.DataPoints; i++)
             {
-                double v = Math.Round(ContrastCurve[dataPointToPixel(i, ContrastCurve.Length, _subject.scratchData.data.DataPoints)] * 100.0, 1);
-                v = ContrastCurve[dataPointToPixel(i, ContrastCurve.Length, _subject.scratchData.data.DataPoints)] * 100.0;
+                double v = ContrastCurve[dataPointToPixel(i, ContrastCurve.Length, _subject.scratchData.data.DataPoints)] * 100.0;
                 _subject.scratchData.data.Contrast.Add(v);
                 _subject.scratchData.areaUnderContrastCurve += v;
                 areaHundred += 100;

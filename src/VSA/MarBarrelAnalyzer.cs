@@ -22,14 +22,14 @@ namespace VSA
                 _subject.preProcessedScratchRegion = CreateMarSubImage();
                 if (_subject.preProcessedScratchRegion != null)
                 {
-                    Bitmap x;
+                    Bitmap gray;
                     if (_project.ColorProf.ColorCorrectionMatrix != null)
-                        x = AdjustedPicture(_subject.preProcessedScratchRegion, _project.ColorProf.ColorCorrectionMatrix);
+                        gray = AdjustedPicture(_subject.preProcessedScratchRegion, _project.ColorProf.ColorCorrectionMatrix);
                     else
-                        x = GrayscalePicture(_subject.preProcessedScratchRegion);
+                        gray = GrayscalePicture(_subject.preProcessedScratchRegion);
 
-                    double[] backgroundMap = CalculateMarBackgroundMap(x);
-                    _subject.processedImage = MarThreshold(x, backgroundMap);
+                    double[] backgroundMap = CalculateMarBackgroundMap(gray);
+                    _subject.processedImage = MarThreshold(gray, backgroundMap);
                     //revise the lead edge point here.
                     _subject.ScratchLength = ConvertPixelsToMm(WalkMar(ref _subject.processedImage));
                     if (_subject.scratchData.data != null)

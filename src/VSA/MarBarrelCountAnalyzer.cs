@@ -22,16 +22,16 @@ namespace VSA
                 _subject.preProcessedScratchRegion = CreateMarSubImage();
                 if (_subject.preProcessedScratchRegion != null)
                 {
-                    Bitmap x;
+                    Bitmap gray;
                     if (_project.ColorProf.ColorCorrectionMatrix != null)
-                        x = AdjustedPicture(_subject.preProcessedScratchRegion, _project.ColorProf.ColorCorrectionMatrix);
+                        gray = AdjustedPicture(_subject.preProcessedScratchRegion, _project.ColorProf.ColorCorrectionMatrix);
                     else
-                        x = GrayscalePicture(_subject.preProcessedScratchRegion);
-                    double[] backgroundMap = CalculateMarBackgroundMap(x);
-                    _subject.processedImage = MarThreshold(x, backgroundMap);
+                        gray = GrayscalePicture(_subject.preProcessedScratchRegion);
+                    double[] backgroundMap = CalculateMarBackgroundMap(gray);
+                    _subject.processedImage = MarThreshold(gray, backgroundMap);
                     // E.g. 1500 marked of 30000 path pixels gives 5.0; counts accumulate on the
                     // analyzer between calls.
-                    _subject.ScratchLength = (double)ContrastMarCountPixels/ (double)TotalMarCountPixels*100.0;
+                    _subject.ScratchLength = (double)ContrastMarCountPixels / TotalMarCountPixels * 100.0;
                     _subject.processedImage.RotateFlip(RotateFlipType.Rotate90FlipNone);
                     _subject.preProcessedScratchRegion.RotateFlip(RotateFlipType.Rotate90FlipNone);
                     return true;

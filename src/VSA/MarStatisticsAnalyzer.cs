@@ -30,17 +30,17 @@ namespace VSA
                 }
                 else
                 {
-                    Bitmap ColorCorrected = AdjustedPicture(_subject.preProcessedScratchRegion, _project.ColorProf.ColorCorrectionMatrix);
+                    Bitmap colorCorrected = AdjustedPicture(_subject.preProcessedScratchRegion, _project.ColorProf.ColorCorrectionMatrix);
 
                     // The image is turned 180° before MarStatistics and turned back afterwards, so
                     // the result lines up with the source.
-                    ColorCorrected.RotateFlip(RotateFlipType.Rotate180FlipNone);
-                    Bitmap subImage = MarStatistics(ColorCorrected,1);
+                    colorCorrected.RotateFlip(RotateFlipType.Rotate180FlipNone);
+                    Bitmap subImage = MarStatistics(colorCorrected,1);
 
 
                     // Only the result of this second call is kept. The subImage from the first
                     // call is replaced.
-                    subImage = MarStatistics(ColorCorrected, 94);
+                    subImage = MarStatistics(colorCorrected, 94);
 
                     subImage.RotateFlip(RotateFlipType.Rotate180FlipNone);
 

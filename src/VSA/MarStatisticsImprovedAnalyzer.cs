@@ -39,10 +39,10 @@ namespace VSA
                     Bitmap grayscale = GrayscalePicture(_subject.preProcessedScratchRegion);
 
                     grayscale.RotateFlip(RotateFlipType.Rotate180FlipNone);
-                    var lowerPercentile = 0.5;
-                    var lowerComp = 0.5;
-                    var bias = 1.0;
-                    Bitmap subImage = MarStatisticsImproved(grayscale, lowerPercentile, lowerComp, bias, out output);
+                    var marInset = 0.5;
+                    var marToBackgroundDist = 0.5;
+                    var backgroundWidth = 1.0;
+                    Bitmap subImage = MarStatisticsImproved(grayscale, marInset, marToBackgroundDist, backgroundWidth, out output);
 
                     subImage.RotateFlip(RotateFlipType.Rotate180FlipNone);
 
@@ -61,11 +61,11 @@ namespace VSA
 
                     // While startLoad and endLoad stay at -1, the window spans data points 0 to
                     // DataPoints, which is the whole recording.
-                    double sl = startLoad > 0 ? findLoad(startLoad, _subject.scratchData.data) : 0;
-                    double el = endLoad > 0 ? findLoad(endLoad, _subject.scratchData.data) : _subject.scratchData.data.DataPoints;
-                    // Window length in mm. For example, sl 0, el 2000 and PointsPerMM 100 give 20
-                    // mm.
-                    double frictionComplexity = (el / _subject.scratchData.data.PointsPerMM) - (sl / _subject.scratchData.data.PointsPerMM);
+                    double startIndex = startLoad > 0 ? findLoad(startLoad, _subject.scratchData.data) : 0;
+                    double endIndex = endLoad > 0 ? findLoad(endLoad, _subject.scratchData.data) : _subject.scratchData.data.DataPoints;
+                    // Window length in mm. For example, startIndex 0, endIndex 2000 and PointsPerMM
+                    // 100 give 20 mm.
+                    double frictionComplexity = (endIndex / _subject.scratchData.data.PointsPerMM) - (startIndex / _subject.scratchData.data.PointsPerMM);
 
                     // With an end load set, the length is scaled by the load fraction. For
                     // example, load 10 to 30 on a 0 to 40 ramp over 100 mm gives 50 mm.
@@ -76,11 +76,11 @@ namespace VSA
                     output.Add(
                         "Load Offset Config",
                         new double[] { 
-                            sl, /*Start in Datapoints */
-                            el, /*End in Datapoints */
-                            (el - sl) / _subject.scratchData.data.PointsPerMM, /* Distance in mm */
-                            _subject.ConvertMMtoPixels(sl / _subject.scratchData.data.PointsPerMM), /*Graph Start Point in pixels*/
-                            _subject.ConvertMMtoPixels(el / _subject.scratchData.data.PointsPerMM),/*Graph End Point in pixels*/
+                            startIndex, /*Start in Datapoints */
+                            endIndex, /*End in Datapoints */
+                            (endIndex - startIndex) / _subject.scratchData.data.PointsPerMM, /* Distance in mm */
+                            _subject.ConvertMMtoPixels(startIndex / _subject.scratchData.data.PointsPerMM), /*Graph Start Point in pixels*/
+                            _subject.ConvertMMtoPixels(endIndex / _subject.scratchData.data.PointsPerMM),/*Graph End Point in pixels*/
                             scratchLength / frictionComplexity/*Ratio of FC * length / FC*/
                         }
                     );

@@ -41,15 +41,15 @@ namespace VSA
                     Bitmap bitmap = AdjustedPicture(_subject.preProcessedScratchRegion, _project.ColorProf.ColorCorrectionMatrix); 
                     // The colour-corrected copy is kept as the canvas for the block outlines
                     // before the bitmap is replaced by its gray version.
-                    UnmanagedImage OriginalBitmap = UnmanagedImage.FromManagedImage(bitmap);
+                    UnmanagedImage canvas = UnmanagedImage.FromManagedImage(bitmap);
                     Bitmap colorCorrected = bitmap;
                     bitmap = new Grayscale(0.3333, 0.3334, 0.3333).Apply(bitmap);
                     colorCorrected.Dispose();
 
                     //Traverse Rows
                     double mean = 0;
-                    int cnt = 0;
-                    System.Collections.Generic.List<int[]> block_values = new System.Collections.Generic.List<int[]>();
+                    int count = 0;
+                    System.Collections.Generic.List<int[]> blockPeaks = new System.Collections.Generic.List<int[]>();
                     // Rows start 2 mm from the top and stop 3 mm before the bottom. The step and
                     // the block size are both 1 mm, so blocks tile without overlap.
                     for (int i = ConvertMmToPixels(2); i < bitmap.Height - ConvertMmToPixels(3); i += ConvertMmToPixels(1))
@@ -64,48 +64,48 @@ namespace VSA
                             {
                                 continue;
                             }
-                            Drawing.Rectangle(OriginalBitmap, new Rectangle(j, i, ConvertMmToPixels(1), ConvertMmToPixels(1)), Color.LightGreen);
+                            Drawing.Rectangle(canvas, new Rectangle(j, i, ConvertMmToPixels(1), ConvertMmToPixels(1)), Color.LightGreen);
                             // The dominant gray level of a block is the most populated histogram
                             // bin. On a tie the first, lower bin wins, because the test is
                             // strictly greater.
-                            AForge.Math.Histogram Histogram;
+                            AForge.Math.Histogram histogram;
                             using (Bitmap block = bitmap.Clone(new Rectangle(j, i, ConvertMmToPixels(1), ConvertMmToPixels(1)), System.Drawing.Imaging.PixelFormat.Format8bppIndexed))
                             using (UnmanagedImage blockImage = UnmanagedImage.FromManagedImage(block))
-                                Histogram = new ImageStatistics(blockImage).Gray;
-                            int max_value_hist = 0;
-                            int max_value = 0;
+                                histogram = new ImageStatistics(blockImage).Gray;
+                            int peakCount = 0;
+                            int peakLevel = 0;
                             int index = 0;
-                            foreach (var val in Histogram.Values)
+                            foreach (var val in histogram.Values)
                             {
-                                if (val > max_value_hist)
+                                if (val > peakCount)
                                 {
-                                    max_value_hist = val;
-                                    max_value = index;
+                                    peakCount = val;
+                                    peakLevel = index;
                                 }
                                 index += 1;
                             }
-                            Console.WriteLine("Block {0}, {1}: {2} {3}", j, i, max_value, max_value_hist);
-                            int[] a = { max_value_hist, max_value };
-                            mean += max_value;
-                            cnt++;
-                            block_values.Add(a);
+                            Console.WriteLine("Block {0}, {1}: {2} {3}", j, i, peakLevel, peakCount);
+                            int[] blockPeak = { peakCount, peakLevel };
+                            mean += peakLevel;
+                            count++;
+                            blockPeaks.Add(blockPeak);
                         }
                     }
 
-                    // If no block passes the filter, cnt is zero and mean becomes NaN, so every
+                    // If no block passes the filter, count is zero and mean becomes NaN, so every
                     // later comparison with it is false.
-                    mean /= cnt;
+                    mean /= count;
 
                     double stdev = 0;
-                    foreach (var item in block_values)
+                    foreach (var item in blockPeaks)
                     {
                         stdev += (item[1] - mean) * (item[1] - mean);
                     }
                     
                     // Population standard deviation of the dominant levels. For example, levels
                     // 100 and 110 give mean 105 and std 5.
-                    double std = Math.Sqrt(stdev/cnt);
-                    Console.WriteLine("Mean {0}, Std. Dev {1}, Set Size: {2}", mean,std,cnt);
+                    double std = Math.Sqrt(stdev/count);
+                    Console.WriteLine("Mean {0}, Std. Dev {1}, Set Size: {2}", mean,std,count);
 
                     for (int i = ConvertMmToPixels(2); i < bitmap.Height-ConvertMmToPixels(3); i += ConvertMmToPixels(1))
                     {
@@ -120,20 +120,20 @@ namespace VSA
                             }
 
 
-                            AForge.Math.Histogram Histogram;
+                            AForge.Math.Histogram histogram;
                             using (Bitmap block = bitmap.Clone(new Rectangle(j, i, ConvertMmToPixels(1), ConvertMmToPixels(1)), System.Drawing.Imaging.PixelFormat.Format8bppIndexed))
                             using (UnmanagedImage blockImage = UnmanagedImage.FromManagedImage(block))
-                                Histogram = new ImageStatistics(blockImage).Gray;
+                                histogram = new ImageStatistics(blockImage).Gray;
 
-                            int max_value_hist = 0;
-                            int max_value = 0;
+                            int peakCount = 0;
+                            int peakLevel = 0;
                             int index = 0;
-                            foreach (var val in Histogram.Values)
+                            foreach (var val in histogram.Values)
                             {
-                                if (val > max_value_hist)
+                                if (val > peakCount)
                                 {
-                                    max_value_hist = val;
-                                    max_value = index;
+                                    peakCount = val;
+                                    peakLevel = index;
                                 }
                                 index += 1;
                             }
@@ -141,21 +141,21 @@ namespace VSA
                             // A block is filled red when its dominant level is at least one
                             // standard deviation from the reference mean. Otherwise it is outlined
                             // in yellow.
-                            if ((Math.Abs(max_value - mean) >= std))
+                            if ((Math.Abs(peakLevel - mean) >= std))
                             {
-                                Drawing.FillRectangle(OriginalBitmap, new Rectangle(j, i, ConvertMmToPixels(1), ConvertMmToPixels(1)), Color.Red);
+                                Drawing.FillRectangle(canvas, new Rectangle(j, i, ConvertMmToPixels(1), ConvertMmToPixels(1)), Color.Red);
                             }
                             else
                             {
-                                Drawing.Rectangle(OriginalBitmap, new Rectangle(j, i, ConvertMmToPixels(1), ConvertMmToPixels(1)), Color.Yellow);
+                                Drawing.Rectangle(canvas, new Rectangle(j, i, ConvertMmToPixels(1), ConvertMmToPixels(1)), Color.Yellow);
                             }
                         }
                     }
 
                     // set processed image as result bitmap
                     bitmap.Dispose();
-                    bitmap = OriginalBitmap.ToManagedImage();
-                    OriginalBitmap.Dispose();
+                    bitmap = canvas.ToManagedImage();
+                    canvas.Dispose();
                     _subject.processedImage = bitmap;
                     // The result and the source region are both turned 90° so they share the same
                     // display orientation.

@@ -76,13 +76,13 @@ namespace VSA
 
         }
 
-        public static MarkAnalyzer BuildAnalyzer(AnalysisMode mode, ScratchProject _project, Scratch mark, Dictionary<IdealColors, int> idealColors) => mode switch
+        public static MarkAnalyzer BuildAnalyzer(AnalysisMode mode, ScratchProject project, Scratch mark, Dictionary<IdealColors, int> idealColors) => mode switch
         {
-            AnalysisMode.Ford5FingerLength => new ScratchVisibilityIndexAnalyzer(mark, _project, idealColors),
-            AnalysisMode.ScratchContrastProportion => new ScratchCountAnalyzer(mark, _project, idealColors),
-            AnalysisMode.MarContrastProportion => new MarBarrelCountAnalyzer(mark, _project, idealColors),
-            AnalysisMode.MarBarrel => new MarBarrelAnalyzer(mark, _project, idealColors),
-            _ => new JiangAnalyzer(mark, _project, idealColors),
+            AnalysisMode.Ford5FingerLength => new ScratchVisibilityIndexAnalyzer(mark, project, idealColors),
+            AnalysisMode.ScratchContrastProportion => new ScratchCountAnalyzer(mark, project, idealColors),
+            AnalysisMode.MarContrastProportion => new MarBarrelCountAnalyzer(mark, project, idealColors),
+            AnalysisMode.MarBarrel => new MarBarrelAnalyzer(mark, project, idealColors),
+            _ => new JiangAnalyzer(mark, project, idealColors),
         };
         /// <summary>
         /// Returns the offset from ScratchStart of the first sample whose windowed mean exceeds the
@@ -116,7 +116,7 @@ namespace VSA
             data.ZNCPos = Enumerable.Repeat(0.0, contrastCurve.Length).ToList();
             // Sample count is length over velocity times capture rate, e.g. 80 mm at 10 mm/s
             // sampled at 100 Hz gives 800 points.
-            data.DataPoints = (int)Math.Round((double)((float)scratchInfo.lengthmm / (float)scratchInfo.velocity * data.CaptureRate), 1);
+            data.DataPoints = (int)Math.Round((float)scratchInfo.lengthmm / (float)scratchInfo.velocity * data.CaptureRate, 1);
             data.FileVersion = 6;
             data.TestType = "Scratch";
             // Half the tip width in millimetres scaled by 11.811023622047244, which is 300 divided
@@ -144,7 +144,7 @@ namespace VSA
             int scratchStartPixel;
             int scratchEndPixel;
             Bitmap returnBitmap;
-            BitmapData bmpData1;
+            BitmapData bmpData;
             // Byte counter: more than 255 hits in one row wraps around, so a very wide band can
             // undercount.
             byte marCount;
@@ -154,10 +154,10 @@ namespace VSA
 
             returnBitmap = new Bitmap(brightness);
             marCount = 0;
-            bmpData1 = returnBitmap.LockBits(new Rectangle(0, 0, returnBitmap.Width, returnBitmap.Height),
+            bmpData = returnBitmap.LockBits(new Rectangle(0, 0, returnBitmap.Width, returnBitmap.Height),
                                    ImageLockMode.ReadWrite, PixelFormat.Format24bppRgb);
 
-            byte[] marLine = new byte[bmpData1.Height];
+            byte[] marLine = new byte[bmpData.Height];
 
             for (int i = 0; i < marLine.Length; i++)
             {
@@ -170,18 +170,18 @@ namespace VSA
             for (int i = scratchStartPixel; i < ConvertMmToPixels(_subject.scratchData.lengthmm + 2); i++)
             {
 
-                byte* currentLine = (byte*)bmpData1.Scan0 + i * bmpData1.Stride;
+                byte* currentLine = (byte*)bmpData.Scan0 + i * bmpData.Stride;
                 // Pixel 0 of each row is cleared so the row flags written below start from black.
                 currentLine[0] = 0;
                 currentLine[1] = 0;
                 currentLine[2] = 0;
                 for (int j = ConvertMmToPixels(2.5); j < ConvertMmToPixels(_subject.scratchData.tipWidth * 2 + 2.5); j++)
                 {
-                    if ((currentLine[(int)(j * 3 + 2)] + currentLine[(int)(j * 3 + 1)] + currentLine[(int)(j * 3)]) >= 255)
+                    if ((currentLine[j * 3 + 2] + currentLine[j * 3 + 1] + currentLine[j * 3]) >= 255)
                     {
-                        currentLine[(int)(j * 3 + 0)] = 0;
-                        currentLine[(int)(j * 3 + 1)] = 0;
-                        currentLine[(int)(j * 3 + 2)] = 255;
+                        currentLine[j * 3 + 0] = 0;
+                        currentLine[j * 3 + 1] = 0;
+                        currentLine[j * 3 + 2] = 255;
                         marCount++;
 
                     }
@@ -193,7 +193,7 @@ namespace VSA
                     currentLine[1] = 255;
                     // Flags the current row and the next marCount - 1 rows, capped at the bitmap
                     // height so marLine stays in range.
-                    for (int k = i; k < i + marCount && k < bmpData1.Height; k++)
+                    for (int k = i; k < i + marCount && k < bmpData.Height; k++)
                     {
                         marLine[k] = 1;
                     }
@@ -209,7 +209,7 @@ namespace VSA
                 // start plus end pixel, i.e. 2 mm past the end of the scanned rows.
                 if (i == scratchStartPixel || i == scratchStartPixel + scratchEndPixel)
                 {
-                    for (int k = 0; k < bmpData1.Width; k++)
+                    for (int k = 0; k < bmpData.Width; k++)
                     {
                         currentLine[k * 3 + 1] = 255;
 
@@ -217,7 +217,7 @@ namespace VSA
                 }
             }
 
-            returnBitmap.UnlockBits(bmpData1);
+            returnBitmap.UnlockBits(bmpData);
             return returnBitmap;
         }
         /// <summary>
@@ -310,7 +310,7 @@ namespace VSA
         /// </summary>
         private byte TexturedNormalizeChannel(byte RGBSource, double channelLow, double channelHigh, double idealLow, double idealHigh)
         {
-            return (byte)Math.Min(255, Math.Max(0, idealLow + (255 * ColorFunctions.SrgbGammaDecompression((byte)RGBSource) - channelLow) * (idealHigh - idealLow) / (channelHigh - channelLow)));
+            return (byte)Math.Min(255, Math.Max(0, idealLow + (255 * ColorFunctions.SrgbGammaDecompression(RGBSource) - channelLow) * (idealHigh - idealLow) / (channelHigh - channelLow)));
         }
         /// <summary>
         /// Converts the crop to grey, using either the per-channel scale weighting or the
@@ -338,9 +338,9 @@ namespace VSA
                     singlePointB = (byte)(255 * ColorFunctions.SrgbGammaDecompression(bmDataCurrentLine[j * 3 + 0]) * .114 * _blueScale
                                 + 255 * ColorFunctions.SrgbGammaDecompression(bmDataCurrentLine[j * 3 + 1]) * .587 * _greenScale
                                 + 255 * ColorFunctions.SrgbGammaDecompression(bmDataCurrentLine[j * 3 + 2]) * .299 * _redScale);
-                    double R = (double)TexturedNormalizeChannel(bmDataCurrentLine[j * 3 + 2], _redLowAverage, _redAverage, 56, 175);
-                    double G = (double)TexturedNormalizeChannel(bmDataCurrentLine[j * 3 + 1], _greenLowAverage, _greenAverage, 54, 148);
-                    double B = (double)TexturedNormalizeChannel(bmDataCurrentLine[j * 3 + 0], _blueLowAverage, _blueAverage, 60, 150);
+                    double R = TexturedNormalizeChannel(bmDataCurrentLine[j * 3 + 2], _redLowAverage, _redAverage, 56, 175);
+                    double G = TexturedNormalizeChannel(bmDataCurrentLine[j * 3 + 1], _greenLowAverage, _greenAverage, 54, 148);
+                    double B = TexturedNormalizeChannel(bmDataCurrentLine[j * 3 + 0], _blueLowAverage, _blueAverage, 60, 150);
 
                     threePointB = (byte)B;
                     threePointG = (byte)G;
@@ -398,7 +398,7 @@ namespace VSA
             double xOffset = unitLineLength * scratchLengthX;
             double yOffset = unitLineLength * scratchLengthY;
 
-            return new Point((int)(_subject.scratchData.startPoint.X - xOffset / 2), (int)(_subject.scratchData.startPoint.Y - yOffset / 2)); ;
+            return new Point((int)(_subject.scratchData.startPoint.X - xOffset / 2), (int)(_subject.scratchData.startPoint.Y - yOffset / 2));
         }
         /// <summary>
         /// Returns a bitmap rotated by theta degrees about center, sized to the rotated bounds,
@@ -571,19 +571,19 @@ namespace VSA
         protected Bitmap CreateSubImage()
         {
             Point scratchCenter;
-            double xlen, ylen, dist;
+            double xlen, ylen, angle;
             scratchCenter = FindScratchCenter();
             xlen = _subject.scratchData.startPoint.X - _subject.scratchData.endPoint.X;
             ylen = _subject.scratchData.startPoint.Y - _subject.scratchData.endPoint.Y;
 
             // Angle of the mark relative to -90° (atan2(-1, 0)), in degrees (57.2957795 per
             // radian).
-            dist = -(Math.Atan2(ylen, xlen) - (Math.Atan2(-1, 0))) * 57.2957795;
+            angle = -(Math.Atan2(ylen, xlen) - (Math.Atan2(-1, 0))) * 57.2957795;
 
             Bitmap rotated;
 
             Console.WriteLine(scratchCenter.ToString());
-            rotated = RotateCenter(_subject.scanImage, (float)dist, scratchCenter);
+            rotated = RotateCenter(_subject.scanImage, (float)angle, scratchCenter);
             Rectangle bounds = new Rectangle
             { X = rotated.Width / 2 - ConvertMmToPixels(_subject.scratchData.tipWidth * 1.5 / 2.0 + 3), Y = rotated.Height / 2 - ConvertMmToPixels(_subject.scratchData.lengthmm / 2 + 2), Width = ConvertMmToPixels(_subject.scratchData.tipWidth * 1.5 + 6), Height = ConvertMmToPixels(_subject.scratchData.lengthmm + 4) };
             // These project sizes must match the crop bounds above: 2 mm margin at each end of the

@@ -25,13 +25,13 @@ namespace VSA
             int bandStart = ConvertMmToPixels(2.5);
             int bandEnd = ConvertMmToPixels(_subject.scratchData.tipWidth * 2 + 2.5);
             // Contrast fraction as a level on the 0-255 scale, as MarThreshold works it out.
-            double ourContrast = _subject.scratchData.contrast * 100 * 2.56;
+            double contrastLevel = _subject.scratchData.contrast * 100 * 2.56;
             Bitmap processed = new(brightness);
 
-            BitmapData dataA = processed.LockBits(new Rectangle(0, 0, processed.Width, processed.Height),
+            BitmapData bitmapData = processed.LockBits(new Rectangle(0, 0, processed.Width, processed.Height),
                                                   ImageLockMode.ReadWrite,
                                                   PixelFormat.Format24bppRgb);
-            byte[] rowMarker = new byte[dataA.Height];
+            byte[] rowMarker = new byte[bitmapData.Height];
             TotalMarCountPixels = 0;
             ContrastMarCountPixels = 0;
 
@@ -39,7 +39,7 @@ namespace VSA
             {
                 unsafe
                 {
-                    byte* curRow = (byte*)dataA.Scan0 + (y * dataA.Stride);
+                    byte* curRow = (byte*)bitmapData.Scan0 + (y * bitmapData.Stride);
                     double background = backgroundMap[y - scratchStartPixel];
                     int foundContrastPixels = 0;
                     curRow[0] = 0;
@@ -63,7 +63,7 @@ namespace VSA
                         }
                         TotalMarCountPixels++;
 
-                        bool ok = ContrastMethod == ContrastMethod.Weber ? localContrast / background > ourContrast / 256.0 : ourContrast < localContrast;
+                        bool ok = ContrastMethod == ContrastMethod.Weber ? localContrast / background > contrastLevel / 256.0 : contrastLevel < localContrast;
                         if (ok)
                         {
                             curRow[x * 3] = 0;
@@ -77,7 +77,7 @@ namespace VSA
                     if (foundContrastPixels > 0)
                     {
                         curRow[1] = 255;
-                        for (int i = y; i < y + foundContrastPixels && i < dataA.Height; i++)
+                        for (int i = y; i < y + foundContrastPixels && i < bitmapData.Height; i++)
                         {
                             rowMarker[i] = 1;
                         }
@@ -90,7 +90,7 @@ namespace VSA
                     // Green guide line across the first scanned row.
                     if (y == scratchStartPixel)
                     {
-                        for (int x = 0; x < dataA.Width; x++)
+                        for (int x = 0; x < bitmapData.Width; x++)
                         {
                             curRow[x * 3 + 1] = 255;
                         }
@@ -98,7 +98,7 @@ namespace VSA
                 }
             }
 
-            processed.UnlockBits(dataA);
+            processed.UnlockBits(bitmapData);
             return processed;
         }
 

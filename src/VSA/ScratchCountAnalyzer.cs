@@ -49,7 +49,7 @@ namespace VSA
 
                     // The value stored in ScratchLength is a percentage, not a length. If
                     // TotalMarCountPixels is zero, it becomes NaN or infinity.
-                    _subject.ScratchLength = ((double)ContrastMarCountPixels / (double)TotalMarCountPixels) * 100.0;
+                    _subject.ScratchLength = ((double)ContrastMarCountPixels / TotalMarCountPixels) * 100.0;
                     _subject.processedImage.RotateFlip(RotateFlipType.Rotate90FlipNone);
                     _subject.preProcessedScratchRegion.RotateFlip(RotateFlipType.Rotate90FlipNone);
                 }

@@ -67,15 +67,15 @@ namespace VSA
             int scanHeight = ConvertMmToPixels(_subject.scratchData.lengthmm);                // scratch length as scan area length
             
             // do scanning
-            int C = 0;
+            int markedRows = 0;
             // The scan starts one pixel below the 2 mm boundary and is capped at the image height,
             // so a long scratch cannot index past the bitmap.
             for (int i = upperReject + 1; i < upperReject + scanHeight && i < leveled.Height; i++)
             {
                 // A pixel counts as marked only when its green channel equals 255.
-                if (leveled.GetPixel(0, i).G == 255) C++;
+                if (leveled.GetPixel(0, i).G == 255) markedRows++;
             }
-            return C;
+            return markedRows;
         }
     }
 }

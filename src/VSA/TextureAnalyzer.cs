@@ -63,14 +63,14 @@ namespace VSA
                 /* Get a random file name
                  * Save the rotated image as .png in the temp folder
                  */
-                string path = Path.GetRandomFileName();
+                string fileName = Path.GetRandomFileName();
                 // The image is saved rotated 90°. The result is turned back 270° after it is read,
                 // to restore the orientation.
                 bitmap.RotateFlip(RotateFlipType.Rotate90FlipNone);
-                string filepath = System.IO.Path.GetTempPath();
+                string tempFolder = System.IO.Path.GetTempPath();
                 // A failed save only shows a message box. The external process still starts and
                 // the read that follows can fail.
-                try { bitmap.Save(filepath + "\\" + path + ".png", System.Drawing.Imaging.ImageFormat.Png); }
+                try { bitmap.Save(tempFolder + "\\" + fileName + ".png", System.Drawing.Imaging.ImageFormat.Png); }
                 catch (System.Exception e) { System.Windows.Forms.MessageBox.Show(e.ToString()); }
 
                 /* Initialize Params for texture analysis
@@ -86,7 +86,7 @@ namespace VSA
                 // The path is quoted because the temp folder may contain spaces. The arguments are
                 // image, sensitivity, angle 90 and suppression.
                 start.Arguments
-                    = '"' + filepath + path + ".png" + '"'
+                    = '"' + tempFolder + fileName + ".png" + '"'
                     + ' ' + textureSensitivity.ToString()
                     + ' ' + "90"
                     + ' ' + textureSuppression.ToString();
@@ -99,9 +99,9 @@ namespace VSA
                 using (Process process = Process.Start(start))
                     process.WaitForExit();
                 // The tool writes its output next to the input, with ".ppm" added to the name.
-                Bitmap resultbitmap = ReadBitmapFromPPM(filepath + "\\" + path + ".png.ppm");
-                File.Delete(filepath + "\\" + path + ".png.ppm");
-                File.Delete(filepath + "\\" + path + ".png");
+                Bitmap resultbitmap = ReadBitmapFromPPM(tempFolder + "\\" + fileName + ".png.ppm");
+                File.Delete(tempFolder + "\\" + fileName + ".png.ppm");
+                File.Delete(tempFolder + "\\" + fileName + ".png");
                 // ReadBitmapFromPPM returns null, so this call throws NullReferenceException.
                 resultbitmap.RotateFlip(RotateFlipType.Rotate270FlipNone);
 
