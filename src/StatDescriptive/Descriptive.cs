@@ -129,11 +129,11 @@ namespace StatDescriptive
 
             //we really don't use the sumOfPowers  (it's not the square of the deviation...
             //to calculate kurtosis...
-            double duu = Math.Pow(sumOfDeviation, 2);
+            double sumOfDeviationSquared = Math.Pow(sumOfDeviation, 2);
 
             this.Result.Kurtosis =
                 //get larger numberator and denominator
-                 (n + 1) * n * (n - 1) / ((n - 2) * (n - 3)) * (sumToFourthPower / duu)
+                 (n + 1) * n * (n - 1) / ((n - 2) * (n - 3)) * (sumToFourthPower / sumOfDeviationSquared)
                  -
                  //get smaller numberator and denominator
                 3.0f * Math.Pow(n - 1, 2) / ((n - 2) * (n - 3));
@@ -190,10 +190,10 @@ namespace StatDescriptive
             if (elementValue == elementValue2) return elementValue;
 
             //get the decimal from the position...
-            double ohStay = n - Math.Floor(n);
+            double fraction = n - Math.Floor(n);
 
             //return the calculated value...
-            return elementValue + ohStay * (elementValue2 - elementValue);
+            return elementValue + fraction * (elementValue2 - elementValue);
         }//percentile
     }//class Descriptive
 }//namespace

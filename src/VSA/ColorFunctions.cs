@@ -254,17 +254,17 @@ namespace VSA
         /// Converts an tristimulus RGB, XYZ, or LAB input to a new color space
         /// based on the 3x3 conversion matrix provided.
         /// </summary>
-        /// <param name="xxx"></param>
+        /// <param name="color"></param>
         /// <param name="conversionMatrix"></param>
         /// <returns></returns>
-        public static List<double> ColorTransform(List<double> xxx, double[,] conversionMatrix)
+        public static List<double> ColorTransform(List<double> color, double[,] conversionMatrix)
         {
-            var input = new List<double> { xxx[0], xxx[1], xxx[2] };
+            var input = new List<double> { color[0], color[1], color[2] };
             var output = new List<double>();
 
             // On a shape error an empty list is returned after the message, so callers that index
             // the result will throw.
-            if (xxx.Count != 3 || conversionMatrix.GetLength(0) != 3 ||
+            if (color.Count != 3 || conversionMatrix.GetLength(0) != 3 ||
                 conversionMatrix.GetLength(1) != 3)
             {
                 MessageBox.Show(
@@ -475,57 +475,55 @@ namespace VSA
         public static double CalculateDeltaE2000(List<double> lab1, List<double> lab2)
         {
             //Get the input indexes
-            var lab1X = lab1[0];
-            // Despite the X/Y/Z names, index 0 holds L*, index 1 holds a* and index 2 holds b*.
-            var lab1Y = lab1[1];
-            var lab1Z = lab1[2];
+            var lab1L = lab1[0];
+            var lab1A = lab1[1];
+            var lab1B = lab1[2];
 
-            var lab2X = lab2[0];
-            var lab2Y = lab2[1];
-            var lab2Z = lab2[2];
+            var lab2L = lab2[0];
+            var lab2A = lab2[1];
+            var lab2B = lab2[2];
 
             //Similarly to CIEDE1994, this uses RMS average of the chroma values
-            var Cabi = Math.Sqrt(lab1Y * lab1Y + lab1Z * lab1Z);
-            var Cabj = Math.Sqrt(lab2Y * lab2Y + lab2Z * lab2Z);
+            var Cabi = Math.Sqrt(lab1A * lab1A + lab1B * lab1B);
+            var Cabj = Math.Sqrt(lab2A * lab2A + lab2B * lab2B);
             var Cav = (Cabi + Cabj) / 2;
 
             //This uses the geometric mean of the average chroma raised to the 7th power
             var G = 0.5 * (1 - Math.Sqrt(Math.Pow(Cav, 7.0) / (Math.Pow(Cav, 7.0) + Math.Pow(25.0, 7.0))));
 
             //Mirrors the a* terms used in CIEDE1994 as a' for both of the values to be compared
-            var C1Dash = (1 + G) * lab1Y;
-            // These hold the rescaled a' values rather than chromas; b* is used unchanged.
-            var C2Dash = (1 + G) * lab2Y;
+            var A1Dash = (1 + G) * lab1A;
+            var A2Dash = (1 + G) * lab2A;
 
             //Calculates C' for both of the comparison values
-            var CBarIDash = Math.Sqrt(C1Dash * C1Dash + lab1Z * lab1Z);
-            var CBarJDash = Math.Sqrt(C2Dash * C2Dash + lab2Z * lab2Z);
+            var CBarIDash = Math.Sqrt(A1Dash * A1Dash + lab1B * lab1B);
+            var CBarJDash = Math.Sqrt(A2Dash * A2Dash + lab2B * lab2B);
 
             //Multiplies both of the primed values for use in the hue angle calculation
             var CIJDash = CBarIDash * CBarJDash;
 
             // Calculates the hue angles, in the range (0..2pi) for both primed chromas
-            var H1Dash = Math.Atan2(lab1Z, C1Dash);
+            var H1Dash = Math.Atan2(lab1B, A1Dash);
             // Math.Atan2 returns -pi to pi, so negative angles are shifted into 0 to 2pi.
             // Math.Atan2(0, 0) returns 0, so a neutral colour already gets hue 0.
             if (H1Dash < 0)
             {
                 H1Dash = H1Dash + (2 * Math.PI);
             }
-            var H2Dash = Math.Atan2(lab2Z, C2Dash);
+            var H2Dash = Math.Atan2(lab2B, A2Dash);
             if (H2Dash < 0)
             {
                 H2Dash = H2Dash + (2 * Math.PI);
             }
 
             // Avoids undefined H' when a' = 0 -> 0/0
-            if (Math.Abs(C2Dash) + Math.Abs(lab2Z) == 0)
+            if (Math.Abs(A2Dash) + Math.Abs(lab2B) == 0)
             {
                 H2Dash = 0.0;
             }
 
             //Deltas that characterize the difference between the two color values
-            var DeltaLDash = lab2X - lab1X;
+            var DeltaLDash = lab2L - lab1L;
             var DeltaCDash = CBarJDash - CBarIDash;
             var DeltaHDash = H2Dash - H1Dash;
 
@@ -541,7 +539,7 @@ namespace VSA
                 DeltaHDash = DeltaHDash + (2 * Math.PI);
             }
 
-            // Avoids undefined DeltaH' when lab1Y = lab1Z = lab2Y = lab2Z = 0, i.e. colour compared to itself
+            // Avoids undefined DeltaH' when lab1A = lab1B = lab2A = lab2B = 0, i.e. colour compared to itself
             // by returning 0.
             if (CIJDash == 0)
             {
@@ -552,7 +550,7 @@ namespace VSA
             var DeltaHDashAbs = 2 * Math.Sqrt(CIJDash) * Math.Sin(DeltaHDash / 2.0);
 
             // Arithmetic means calculated for L', C', H' below:
-            var BarL = (lab1X + lab2X) / 2.0;
+            var BarL = (lab1L + lab2L) / 2.0;
             var BarC = (CBarIDash + CBarJDash) / 2.0;
             var BarH = (H1Dash + H2Dash) / 2.0;
 
@@ -569,7 +567,7 @@ namespace VSA
                 BarH = BarH + (2 * Math.PI);
             }
 
-            // Avoid undefined BarH when lab1Y = lab1Z = lab2Y = lab2Z = 0, i.e. colour compared to itself
+            // Avoid undefined BarH when lab1A = lab1B = lab2A = lab2B = 0, i.e. colour compared to itself
             // Effectively removes the primed hue angle term
             if (CIJDash == 0)
             {
@@ -617,17 +615,13 @@ namespace VSA
         /// <returns></returns>
         public static double GetChipError(List<double> linRgb, int chipNum)
         {
-            var labRef = new List<double>();
-            var labRgb = new List<double>();
-
             // Both sides go linear RGB, then D65 XYZ, then D65 Lab, with no D50 adaptation, so the
             // measured and reference colours share one white point.
-            labRgb = ConvertD65XyzToLab(ConvertLinearRgbToD65Xyz(linRgb));
+            var labRgb = ConvertD65XyzToLab(ConvertLinearRgbToD65Xyz(linRgb));
 
             //Calculate the dELab value
-            labRef = ConvertD65XyzToLab(ConvertLinearRgbToD65Xyz(ChipLinearRgbValues[chipNum]));
-            var out2 = CalculateDeltaE2000(labRef, labRgb);
-            return out2;
+            var labRef = ConvertD65XyzToLab(ConvertLinearRgbToD65Xyz(ChipLinearRgbValues[chipNum]));
+            return CalculateDeltaE2000(labRef, labRgb);
         }
 
         /// <summary>
@@ -720,10 +714,9 @@ namespace VSA
             var dim = 2;
 
             //Declare the starting guess for the gain matrix [Sources 135 and 137]
-            var pp = new double[3, 3];
             // pp and startMat refer to the same array; pMatrix below is a clone, so the search
             // never writes into startMat.
-            pp = startMat;
+            var pp = startMat;
 
             //Some internal file-level variables
             var mid = (double)(dim - 1) / 2.0; // (dim - 1.0) /2.0
@@ -754,10 +747,10 @@ namespace VSA
                 var gMse = 100.0;   // Maximum sum of squares error.
 
                 // Split the current best solution into a list of the elements
-                var list = StraitenMatrix(gMatrix);
+                var list = StraightenMatrix(gMatrix);
 
                 // Make a copy for reference
-                var listCopy = StraitenMatrix(gMatrix);
+                var listCopy = StraightenMatrix(gMatrix);
 
                 //Iterates through each element of the lists, this is the basic "hill climbing" part of the optimization 
                 for (var p0 = 0; p0 < dim; p0++)
@@ -799,11 +792,9 @@ namespace VSA
                                                     list[8] = listCopy[8] + ((p8 - mid) * intercept);
 
                                                     //Compile this list into a matrix
-                                                    var seedMatrix = new double[startMat.GetLength(0), startMat.GetLength(1)];
                                                     // The list always has nine entries here, so this
-                                                    // returns a 3x3 matrix and replaces the array
-                                                    // allocated above.
-                                                    seedMatrix = UnstraitenMatrix(list);
+                                                    // returns a 3x3 matrix.
+                                                    var seedMatrix = UnstraightenMatrix(list);
 
                                                     //For this particular solution candidate, calculate the MSE
                                                     var testMse = GetChipsMse(seedMatrix, rawRgbValues);
@@ -874,10 +865,10 @@ namespace VSA
         /// </summary>
         /// <param name="matrix"></param>
         /// <returns></returns>
-        private static List<double> StraitenMatrix(double[,] matrix)
+        private static List<double> StraightenMatrix(double[,] matrix)
         {
             var output = new List<double>();
-            // Row-major order, index = row * columns + column, the same layout UnstraitenMatrix
+            // Row-major order, index = row * columns + column, the same layout UnstraightenMatrix
             // reads back.
             for (var ii = 0; ii < matrix.GetLength(0); ii++)
             {
@@ -895,7 +886,7 @@ namespace VSA
         /// </summary>
         /// <param name="list"></param>
         /// <returns></returns>
-        private static double[,] UnstraitenMatrix(List<double> list)
+        private static double[,] UnstraightenMatrix(List<double> list)
         {
             int dims0, dims1;
 
