@@ -90,17 +90,17 @@ namespace VSA
                     {
                         string tempJson = System.IO.Path.GetTempFileName();
                         String Args = String.Format(" -j \"{0}\" \"{1}\"", filename, tempJson);
-                        var fileConverPrc = new System.Diagnostics.Process();
+                        var converterProcess = new System.Diagnostics.Process();
                         System.Diagnostics.ProcessStartInfo startInfo = new System.Diagnostics.ProcessStartInfo(converterPath)
                         {
                             UseShellExecute = false,
                             CreateNoWindow = true,
                             Arguments = Args
                         };
-                        fileConverPrc.StartInfo = startInfo;
-                        fileConverPrc.Start();
-                        fileConverPrc.WaitForExit();
-                        fileConverPrc.Dispose();
+                        converterProcess.StartInfo = startInfo;
+                        converterProcess.Start();
+                        converterProcess.WaitForExit();
+                        converterProcess.Dispose();
                         // The converted copy is read, then removed.
                         try
                         {
@@ -124,18 +124,18 @@ namespace VSA
 
         string BitmapToB64(Bitmap bmp)
         {
-            string img = (string)null;
+            string img = null;
             try
             {
                 using (System.IO.MemoryStream m = new System.IO.MemoryStream())
                 {
-                    bmp.Save((Stream)m, ImageFormat.Png);
+                    bmp.Save(m, ImageFormat.Png);
                     img = System.Convert.ToBase64String(m.ToArray());
                 }
             }
             catch (Exception ex)
             {
-                Console.WriteLine(ex.Message.ToString());
+                Console.WriteLine(ex.Message);
                 // A failed encoding fails the save rather than writing the project without it.
                 throw;
             }
@@ -144,16 +144,16 @@ namespace VSA
 
         byte[] BitmapToBytes(Bitmap bmp)
         {
-            var bytebuffer = (byte[])null;
+            byte[] bytebuffer = null;
             try
             {
                 MemoryStream ms = new MemoryStream();
-                ImageCodecInfo jgpEncoder = ImageCodecInfo.GetImageEncoders().First(c => c.FormatID == ImageFormat.Jpeg.Guid);
+                ImageCodecInfo jpegEncoder = ImageCodecInfo.GetImageEncoders().First(c => c.FormatID == ImageFormat.Jpeg.Guid);
                 System.Drawing.Imaging.Encoder myEncoder = System.Drawing.Imaging.Encoder.Quality;
                 EncoderParameters myEncoderParameters = new EncoderParameters(1);
                 EncoderParameter myEncoderParameter = new EncoderParameter(myEncoder, 100L);
                 myEncoderParameters.Param[0] = myEncoderParameter;
-                bmp.Save(ms, jgpEncoder, myEncoderParameters);
+                bmp.Save(ms, jpegEncoder, myEncoderParameters);
                 bytebuffer = ms.ToArray();
             }
             catch
@@ -174,7 +174,7 @@ namespace VSA
                 {
                     Position = 0L
                 };
-                png = (Bitmap)Image.FromStream((Stream)m);
+                png = (Bitmap)Image.FromStream(m);
             }
             catch
             {
@@ -189,7 +189,7 @@ namespace VSA
             {
                 // The stream stays open, as in B64ToBitmap.
                 MemoryStream m = new MemoryStream(byteBuffer) { Position = 0L };
-                png = (Bitmap)Image.FromStream((Stream)m);
+                png = (Bitmap)Image.FromStream(m);
             }
             catch
             {
@@ -229,9 +229,9 @@ namespace VSA
                     File.WriteAllText(destFile+extension, JsonSerialize(project));
                     break;
                 case SerializationMode.GzippedJson:
-                    using (System.IO.FileStream sourceStream = System.IO.File.Create(destFile+extension))
+                    using (System.IO.FileStream destStream = System.IO.File.Create(destFile+extension))
                     {
-                        using (GZipStream writer = new GZipStream(sourceStream, CompressionMode.Compress))
+                        using (GZipStream writer = new GZipStream(destStream, CompressionMode.Compress))
                         {
                             using (StreamWriter sw = new StreamWriter(writer)) {
                                 var se = new JsonSerializer();
@@ -241,9 +241,9 @@ namespace VSA
                     }
                     break;
                 case SerializationMode.GzippedBson:
-                    using (System.IO.FileStream sourceStream = System.IO.File.Create(destFile+extension))
+                    using (System.IO.FileStream destStream = System.IO.File.Create(destFile+extension))
                     {
-                        using (GZipStream writer = new GZipStream(sourceStream, CompressionMode.Compress))
+                        using (GZipStream writer = new GZipStream(destStream, CompressionMode.Compress))
                         {
                             using (BinaryWriter bw = new BinaryWriter(writer))
                             {
@@ -343,10 +343,10 @@ namespace VSA
             {
                 using (GZipStream decompressionStream = new GZipStream(sourceStream, CompressionMode.Decompress))
                 {
-                    using (StreamReader sw = new StreamReader(decompressionStream))
+                    using (StreamReader sr = new StreamReader(decompressionStream))
                     {
                         var se = new JsonSerializer();
-                        return (ScratchProject)se.Deserialize(sw, typeof(ScratchProject));
+                        return (ScratchProject)se.Deserialize(sr, typeof(ScratchProject));
                     }
                 }
             }
