@@ -59,12 +59,12 @@ namespace VSA
         }
 
         /// <summary>
-        /// Uses a fixed 300 pixels per inch and truncates. For example, 10 mm gives 118.11, which
+        /// Uses the scan's 300 pixels per inch and truncates. For example, 10 mm gives 118.11, which
         /// becomes 118 px.
         /// </summary>
         public int ConvertMMtoPixels(double mm)
         {
-            return (int)((mm * 300) / 25.4);
+            return (int)((mm * scanImageDPI) / 25.4);
         }
 
         /// <summary>
@@ -73,7 +73,7 @@ namespace VSA
         /// </summary>
         public double ConvertPixelstoMM(int Pixels)
         {
-            return (Pixels * 25.4) / 300;
+            return (Pixels * 25.4) / scanImageDPI;
         }
 
         #region Clear and Processed a scratch
