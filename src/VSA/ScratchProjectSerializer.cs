@@ -144,24 +144,15 @@ namespace VSA
 
         byte[] BitmapToBytes(Bitmap bmp)
         {
-            byte[] bytebuffer = null;
-            try
-            {
-                MemoryStream ms = new MemoryStream();
-                ImageCodecInfo jpegEncoder = ImageCodecInfo.GetImageEncoders().First(c => c.FormatID == ImageFormat.Jpeg.Guid);
-                System.Drawing.Imaging.Encoder myEncoder = System.Drawing.Imaging.Encoder.Quality;
-                EncoderParameters myEncoderParameters = new EncoderParameters(1);
-                EncoderParameter myEncoderParameter = new EncoderParameter(myEncoder, 100L);
-                myEncoderParameters.Param[0] = myEncoderParameter;
-                bmp.Save(ms, jpegEncoder, myEncoderParameters);
-                bytebuffer = ms.ToArray();
-            }
-            catch
-            {
-                // A failed encoding fails the save rather than writing the project without it.
-                throw;
-            }
-            return bytebuffer;
+            // A failed encoding fails the save rather than writing the project without it.
+            MemoryStream ms = new MemoryStream();
+            ImageCodecInfo jpegEncoder = ImageCodecInfo.GetImageEncoders().First(c => c.FormatID == ImageFormat.Jpeg.Guid);
+            System.Drawing.Imaging.Encoder myEncoder = System.Drawing.Imaging.Encoder.Quality;
+            EncoderParameters myEncoderParameters = new EncoderParameters(1);
+            EncoderParameter myEncoderParameter = new EncoderParameter(myEncoder, 100L);
+            myEncoderParameters.Param[0] = myEncoderParameter;
+            bmp.Save(ms, jpegEncoder, myEncoderParameters);
+            return ms.ToArray();
         }
 
         static Bitmap B64ToBitmap(string b64)
